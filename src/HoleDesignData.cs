@@ -8,6 +8,7 @@ using System.Xml;
 using System.Xml.Schema;
 using Galmevo.WinForms;
 using Galmevo.CommonDesign.Properties;
+using UndoManager = Galmevo.Utils.UndoManager;
 
 namespace Galmevo.CommonDesign
 {

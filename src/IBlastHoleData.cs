@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
 using Galmevo.Utils;
-using SHOTPlus.Shared.Application;
-using SHOTPlus.Shared.RockMechanics;
 
 namespace Galmevo.CommonDesign
 {
@@ -17,8 +15,8 @@ namespace Galmevo.CommonDesign
         double Angle { get; }
         double Bearing { get; }
         double Grade { get; }
-        double AmtWater { get; }
-        double WetSides { get; }
+        double? AmtWater { get; }
+        double? WetSides { get; }
         double CollarRL { get; }
         /// <summary>
         /// The argument is an intercept index, expected to lie below NumIntercepts.
@@ -26,6 +24,11 @@ namespace Galmevo.CommonDesign
         double GetIntercept(int intercept);
         double Temperature { get; }
         int NumIntercepts { get; }
+        /// <summary>
+        /// One flag per stratum: true where the intercept was measured by Cosmos.
+        /// </summary>
+        IEnumerable<bool> CosmosIntercepts { get; }
+        bool IsPotentialMisfire { get; }
 
         /// <summary>
         /// Get a series of values along the hole. 

@@ -1,4 +1,4 @@
-namespace Galmevo.CommonDesign
+namespace Galmevo.CommonDesign.Interfaces
 {
     /// <summary>
     /// This interface provides access to design data attached to an unloaded hole

@@ -7,14 +7,12 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.Collections;
 
-using Adapa.Utils.IO;
-using Adapa.Utils;
-using Adapa.Tabulator;
+using Calnoza.Utils.IO;
+using Calnoza.Utils;
 
 using Galmevo.RMLibrary;
 using Galmevo.Utils;
 using Galmevo.Utils.UndoManager;
-using Galmevo.Utils.UndoOperation;
 using Galmevo.Tabulator;
 
 namespace Galmevo.CommonDesign
@@ -349,7 +347,7 @@ namespace Galmevo.CommonDesign
       // The loading is copied into this rule's own instance, not shared. The conditions are
       // deep-cloned, so edits to the copy do not reach the source.
       _Loading.AssignData(hlr._Loading);
-      _Conditions = AdapaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
+      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
     }
 
     public void Link()
@@ -516,7 +514,7 @@ namespace Galmevo.CommonDesign
       _Explosive = hlr._Explosive;
       _Extension = hlr._Extension;
       _Threshold = hlr._Threshold;
-      _Conditions = AdapaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
+      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
     }
 
     public void Link()
@@ -699,7 +697,7 @@ namespace Galmevo.CommonDesign
       // Only the description and the conditions are copied. The other fields keep whatever values
       // the target already had.
       _Description = hlr._Description;
-      _Conditions = AdapaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
+      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
     }
 
     public void Link()
@@ -795,7 +793,7 @@ namespace Galmevo.CommonDesign
       if (_DataValueType != RuleDataValue.HoleID)
       {
         double num = 0;
-        AdapaUtils.TryParseDoubleAU(_Value, ref num);
+        CalnozaUtils.TryParseDoubleAU(_Value, ref num);
         switch (_DataValueType)
         {
           case RuleDataValue.MaterialType:

@@ -4,6 +4,8 @@ using Xunit;
 
 namespace Galmevo.CommonDesign.Tests
 {
+	using ProfileAlternate = Galmevo.CommonDesign.Classes.ProfileAlternate;
+
 	public class ProfileAlternativeTests
 	{
 		private static ExplResource Expl(string rid, string name) => new ExplResource { RID = rid, Name = name, Density = 0.8 };

@@ -35,8 +35,10 @@ namespace Galmevo.CommonDesign.Classes
 		public double Angle { get { return Math.PI / 9.0; } }
 		public double Bearing { get { return 0.0; } }
 		public double Grade { get { return 18.0; } }
-		public double AmtWater { get { return 5.0; } }
-		public double WetSides { get { return 8.0; } }
+		public double? AmtWater { get { return 5.0; } }
+		public double? WetSides { get { return 8.0; } }
+		public IEnumerable<bool> CosmosIntercepts { get { return null; } }
+		public bool IsPotentialMisfire { get { return false; } }
 		public double CollarRL { get { return 1000.0; } }
 		public double Temperature { get { return 50.0; } }
 

@@ -57,6 +57,12 @@ namespace Galmevo.RMLibrary
 	{
 		public const string RID_AIR = "AIR";
 
+		/// <summary>A new explosive for trying out a loading: a bulk product of 0.85 g/cc.</summary>
+		public static ExplResource DummyExpl() => new ExplResource { Name = "Dummy explosive", Abbrev = "DUMMY", Density = 0.85 };
+
+		/// <summary>A new primer for trying out a loading: a 0.4 kg cast booster.</summary>
+		public static ExplResource DummyPrimer() => new ExplResource { Name = "Dummy primer", Abbrev = "PRIMER", Density = 1.6, Packaged = true, PackWght = 0.4, PackName = "Booster 400g" };
+
 		public double Density { get; set; }
 		public bool Stemming { get; set; }
 		public bool Packaged { get; set; }
@@ -89,6 +95,98 @@ namespace Galmevo.RMLibrary
 		}
 	}
 
+	/// <summary>A drill; its bit diameter in mm.</summary>
+	[XSerializable]
+	public class DrillResource : BaseResource
+	{
+		public double Diameter { get; set; }
+
+		public override void ReadXml(XmlReader reader)
+		{
+			base.ReadXml(reader);
+			Diameter = ((XmlExtendedReader)reader).ReadDouble("Diameter", Diameter);
+		}
+
+		public override void WriteXml(XmlWriter writer)
+		{
+			base.WriteXml(writer);
+			((XmlExtendedWriter)writer).WriteValue("Diameter", Diameter);
+		}
+	}
+
+	/// <summary>An initiating device: a detonator or cord, with its nominal delays in ms.</summary>
+	[XSerializable]
+	public class ISResource : BaseResource
+	{
+		/// <summary>The program time of an electronic detonator not yet programmed.</summary>
+		public const double EBS_UNDEF_TIME = -1;
+
+		public double Nom1 { get; set; }
+		public double Nom2 { get; set; }
+		/// <summary>The device kind, e.g. "EBS" (electronic), "GOLD", "NONEL", "CORD".</summary>
+		public string Kind { get; set; }
+
+		public override void ReadXml(XmlReader reader)
+		{
+			base.ReadXml(reader);
+			var xr = (XmlExtendedReader)reader;
+			Nom1 = xr.ReadDouble("Nom1", Nom1);
+			Nom2 = xr.ReadDouble("Nom2", Nom2);
+			Kind = xr.ReadString("Kind", Kind);
+		}
+
+		public override void WriteXml(XmlWriter writer)
+		{
+			base.WriteXml(writer);
+			var xw = (XmlExtendedWriter)writer;
+			xw.WriteValue("Nom1", Nom1);
+			xw.WriteValue("Nom2", Nom2);
+			xw.WriteValue("Kind", Kind);
+		}
+	}
+
+	public enum SelectorType { SELT_DET, SELT_CORD }
+
+	/// <summary>
+	/// An initiating system choice, known by a RID such as "IS,AUS,EBS,1,*" (kind, region,
+	/// device kind, number, length): its device and the lead lengths it comes in.
+	/// </summary>
+	[XSerializable]
+	public class RMISSelector : IXmlSerializable
+	{
+		public string RID { get; set; }
+		public ISResource DeviceResource { get; set; }
+		public SelectorType ItemType => DeviceResource.Kind == "CORD" ? SelectorType.SELT_CORD : SelectorType.SELT_DET;
+		public List<double> Lengths { get; } = new List<double>();
+
+		public bool IsEBS() => DeviceResource.Kind == "EBS";
+		public bool IsGoldDet() => DeviceResource.Kind == "GOLD";
+		public bool HasDelay() => DeviceResource.Nom1 > 0;
+		public bool HasLengths() => Lengths.Count > 0;
+		/// <summary>The lead length at the index; an index outside the list gives 0.</summary>
+		public double GetLengthUsed(int index) => index >= 0 && index < Lengths.Count ? Lengths[index] : 0;
+
+		public XmlSchema GetSchema() => null;
+
+		public void ReadXml(XmlReader reader)
+		{
+			var xr = (XmlExtendedReader)reader;
+			RID = xr.ReadString("RID", RID);
+			DeviceResource = (ISResource)xr.ReadObjectValue("Device");
+			var lengths = new List<object>();
+			xr.ReadList("Lengths", lengths);
+			Lengths.AddRange(lengths.Select(l => double.Parse((string)l, System.Globalization.CultureInfo.InvariantCulture)));
+		}
+
+		public void WriteXml(XmlWriter writer)
+		{
+			var xw = (XmlExtendedWriter)writer;
+			xw.WriteValue("RID", RID);
+			xw.WriteObjectRef("Device", DeviceResource);
+			xw.WriteList("Lengths", Lengths);
+		}
+	}
+
 	/// <summary>Holds the resources of a blast, found by RID.</summary>
 	[XSerializable]
 	public class RMResourceMgr : IXmlSerializable
@@ -103,6 +201,16 @@ namespace Galmevo.RMLibrary
 
 		/// <summary>This manager's resource with the same RID as the given one (from another manager or a file).</summary>
 		public BaseResource GetResource(BaseResource resource) => resource == null ? null : GetResource(resource.RID);
+
+		/// <summary>The air product that fills an empty deck, added on first use.</summary>
+		public ExplResource GetAirResource()
+		{
+			if (!(GetResource(ExplResource.RID_AIR) is ExplResource air)) {
+				air = new ExplResource { RID = ExplResource.RID_AIR, Name = "Air", Abbrev = "Air" };
+				Add(air);
+			}
+			return air;
+		}
 
 		public XmlSchema GetSchema() => null;
 
@@ -123,5 +231,42 @@ namespace Galmevo.RMLibrary
 	[XSerializable]
 	public class RMSelectorMgr : RMResourceMgr
 	{
+		private readonly List<RMISSelector> _selectors = new List<RMISSelector>();
+
+		public IList<RMISSelector> Selectors => _selectors;
+
+		/// <summary>
+		/// The selector with that RID; with create, a missing one is made for the device of the
+		/// same RID, or for a new device of the kind the RID names.
+		/// </summary>
+		public RMISSelector GetSelector(string rid, bool create)
+		{
+			RMISSelector selector = _selectors.FirstOrDefault(s => s.RID == rid);
+			if (selector == null && create) {
+				string[] fields = rid.Split(',');
+				var device = GetResource(rid) as ISResource;
+				if (device == null) {
+					device = new ISResource { RID = rid, Kind = fields.Length > 2 ? fields[2] : "", Abbrev = fields.Length > 2 ? fields[2] : rid };
+					Add(device);
+				}
+				selector = new RMISSelector { RID = rid, DeviceResource = device };
+				_selectors.Add(selector);
+			}
+			return selector;
+		}
+
+		public override void ReadXml(XmlReader reader)
+		{
+			base.ReadXml(reader);
+			var list = new List<RMISSelector>();
+			((XmlExtendedReader)reader).ReadList("Selectors", list);
+			_selectors.AddRange(list);
+		}
+
+		public override void WriteXml(XmlWriter writer)
+		{
+			base.WriteXml(writer);
+			((XmlExtendedWriter)writer).WriteList("Selectors", _selectors);
+		}
 	}
 }

@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+using Calnoza.Utils.IO;
+using Galmevo.RMLibrary;
+
+namespace Galmevo.CommonDesign
+{
+	/// <summary>
+	/// The charge loading of a hole: its decks from the collar down, each with its product, and
+	/// the initiation points in them. Depths are in metres from the collar, the diameter in mm.
+	/// </summary>
+	[XSerializable]
+	public class HoleLoading : IXmlSerializable, ICloneable
+	{
+		private List<HoleLoadingDeck> _Decks = new List<HoleLoadingDeck>();
+		private List<InitiationPoint> _InitPoints = new List<InitiationPoint>();
+		private double _Length;
+
+		/// <summary>A new loading holds one deck of air over its whole length.</summary>
+		public HoleLoading()
+		{
+			_Decks.Add(new HoleLoadingDeck(this));
+		}
+
+		public List<HoleLoadingDeck> Decks => _Decks;
+		public int NumDecks => _Decks.Count;
+		public List<InitiationPoint> InitPoints => _InitPoints;
+
+		public double Diameter { get; set; }
+		/// <summary>The depth of grade (the floor) along the hole.</summary>
+		public double Grade { get; set; }
+		public double? GradeRL { get; set; }
+		public HoleLoadingType LoadingType { get; set; }
+		public string TemplateName { get; set; }
+		public string AltTemplateName { get; set; }
+		public int FirstIntercept { get; set; }
+		public bool MwdRulesApplied { get; set; }
+		public bool SdobRulesApplied { get; set; }
+		public bool NonCosmosRulesApplied { get; set; }
+		/// <summary>True when the decks do not agree with the hole they were loaded into.</summary>
+		public bool Inconsistent { get; set; }
+		/// <summary>The cord traced up the hole from its uplines, or null when there is none.</summary>
+		public RMISSelector CordTracing { get; set; }
+
+		/// <summary>
+		/// The loaded length. Setting it lengthens the bottom deck, or shortens the decks from
+		/// the bottom up.
+		/// </summary>
+		public double Length
+		{
+			get { return _Length; }
+			set {
+				double diff = value - _Decks.Sum(d => d.LengthValue);
+				if (diff >= 0) {
+					_Decks[_Decks.Count - 1].LengthValue += diff;
+				} else {
+					for (int i = _Decks.Count - 1; i >= 0 && diff < 0; i--) {
+						double take = Math.Min(_Decks[i].LengthValue, -diff);
+						_Decks[i].LengthValue -= take;
+						diff += take;
+					}
+				}
+				UpdatePositions();
+			}
+		}
+
+		/// <summary>Inserts a new, empty deck of air at index and returns it.</summary>
+		public HoleLoadingDeck AddDeck(int index, HoleDeckType deckType)
+		{
+			var deck = new HoleLoadingDeck(this);
+			_Decks.Insert(index, deck);
+			foreach (var pt in _InitPoints.Where(p => p.DeckInx >= index)) {
+				pt.DeckInx++;
+			}
+			UpdatePositions();
+			return deck;
+		}
+
+		public void AddInitPt(InitiationPoint point, int deckIndex)
+		{
+			point.Loading = this;
+			point.DeckInx = deckIndex;
+			_InitPoints.Add(point);
+		}
+
+		public IEnumerable<InitiationPoint> InitPointsByDepth()
+		{
+			return _InitPoints.OrderBy(p => p.Depth).ToList();
+		}
+
+		/// <summary>Lays the decks end to end from the collar; the loaded length is where the last one ends.</summary>
+		public void UpdatePositions()
+		{
+			double depth = 0;
+			foreach (var deck in _Decks) {
+				deck.Loading = this;
+				deck.DeckStart = depth;
+				depth += deck.LengthValue;
+			}
+			_Length = depth;
+		}
+
+		/// <summary>Updates the positions, then every deck's weight and item count.</summary>
+		public void UpdateLoading()
+		{
+			UpdatePositions();
+			foreach (var deck in _Decks) {
+				deck.UpdateDeckWeightNitems();
+			}
+		}
+
+		/// <summary>Makes this loading a copy of another: its own decks and points, sharing the resources.</summary>
+		public void AssignData(HoleLoading source)
+		{
+			_Decks = source._Decks.Select(d => d.Copy(this)).ToList();
+			_InitPoints = source._InitPoints.Select(p => p.Copy(this)).ToList();
+			Diameter = source.Diameter;
+			Grade = source.Grade;
+			GradeRL = source.GradeRL;
+			LoadingType = source.LoadingType;
+			TemplateName = source.TemplateName;
+			AltTemplateName = source.AltTemplateName;
+			FirstIntercept = source.FirstIntercept;
+			MwdRulesApplied = source.MwdRulesApplied;
+			SdobRulesApplied = source.SdobRulesApplied;
+			NonCosmosRulesApplied = source.NonCosmosRulesApplied;
+			Inconsistent = source.Inconsistent;
+			CordTracing = source.CordTracing;
+			UpdateLoading();
+		}
+
+		public object Clone()
+		{
+			var clone = new HoleLoading();
+			clone.AssignData(this);
+			return clone;
+		}
+
+		/// <summary>Points the products and selectors at those of another resource manager.</summary>
+		public void SetNewManager(RMSelectorMgr mgr)
+		{
+			foreach (var deck in _Decks) {
+				deck.Explosive = (ExplResource)mgr.GetResource(deck.Explosive) ?? deck.Explosive;
+			}
+			foreach (var pt in _InitPoints) {
+				if (pt.Selector != null) {
+					pt.Selector = mgr.GetSelector(pt.Selector.RID, true);
+				}
+				pt.Primer = (ExplResource)mgr.GetResource(pt.Primer) ?? pt.Primer;
+			}
+			if (CordTracing != null) {
+				CordTracing = mgr.GetSelector(CordTracing.RID, true);
+			}
+		}
+
+		#region IXmlSerializable Members
+		public XmlSchema GetSchema()
+		{
+			return null;
+		}
+
+		public void ReadXml(XmlReader reader)
+		{
+			var xr = (XmlExtendedReader)reader;
+			Diameter = xr.ReadDouble("Diameter", 0);
+			Grade = xr.ReadDouble("Grade", 0);
+			GradeRL = xr.ReadNullableDouble("GradeRL");
+			LoadingType = (HoleLoadingType)xr.ReadEnum("LoadingType", typeof(HoleLoadingType));
+			TemplateName = xr.ReadString("TemplateName", null);
+			AltTemplateName = xr.ReadString("AltTemplateName", null);
+			FirstIntercept = xr.ReadInt("FirstIntercept", 0);
+			MwdRulesApplied = xr.ReadBool("MwdRulesApplied", false);
+			SdobRulesApplied = xr.ReadBool("SdobRulesApplied", false);
+			NonCosmosRulesApplied = xr.ReadBool("NonCosmosRulesApplied", false);
+			Inconsistent = xr.ReadBool("Inconsistent", false);
+			CordTracing = (RMISSelector)xr.ReadObjectValue("CordTracing");
+			_Decks.Clear();
+			xr.ReadList("Decks", _Decks);
+			if (_Decks.Count == 0) {
+				_Decks.Add(new HoleLoadingDeck(this));
+			}
+			_InitPoints.Clear();
+			xr.ReadList("InitPoints", _InitPoints);
+			_InitPoints.ForEach(p => p.Loading = this);
+			UpdateLoading();
+		}
+
+		public void WriteXml(XmlWriter writer)
+		{
+			var xw = (XmlExtendedWriter)writer;
+			xw.WriteValue("Diameter", Diameter);
+			xw.WriteValue("Grade", Grade);
+			xw.WriteValue("GradeRL", GradeRL);
+			xw.WriteValue("LoadingType", LoadingType);
+			xw.WriteValue("TemplateName", TemplateName);
+			xw.WriteValue("AltTemplateName", AltTemplateName);
+			xw.WriteValue("FirstIntercept", FirstIntercept);
+			xw.WriteValue("MwdRulesApplied", MwdRulesApplied);
+			xw.WriteValue("SdobRulesApplied", SdobRulesApplied);
+			xw.WriteValue("NonCosmosRulesApplied", NonCosmosRulesApplied);
+			xw.WriteValue("Inconsistent", Inconsistent);
+			xw.WriteObjectRef("CordTracing", CordTracing);
+			xw.WriteList("Decks", _Decks);
+			xw.WriteList("InitPoints", _InitPoints);
+		}
+		#endregion
+	}
+
+	/// <summary>One deck of a loading: a length of one product.</summary>
+	[XSerializable]
+	public class HoleLoadingDeck : IXmlSerializable
+	{
+		private ExplResource _Explosive;
+
+		/// <summary>For the XML reader; the loading sets itself as owner.</summary>
+		private HoleLoadingDeck()
+		{
+			_Explosive = AirResource();
+		}
+
+		public HoleLoadingDeck(HoleLoading loading) : this()
+		{
+			Loading = loading;
+		}
+
+		private static ExplResource AirResource()
+		{
+			return BlastContext.Context?.Resources.GetAirResource() ?? new ExplResource { RID = ExplResource.RID_AIR, Name = "Air", Abbrev = "Air" };
+		}
+
+		public HoleLoading Loading { get; internal set; }
+
+		/// <summary>The deck's product; never null, a deck given none holds air.</summary>
+		public ExplResource Explosive
+		{
+			get { return _Explosive; }
+			set { _Explosive = value ?? AirResource(); }
+		}
+
+		internal double LengthValue { get; set; }
+
+		/// <summary>
+		/// Setting the length keeps the loading's total: the bottom deck (or, for the bottom
+		/// deck itself, the one above) gives or takes the difference.
+		/// </summary>
+		public double Length
+		{
+			get { return LengthValue; }
+			set {
+				int index = Loading.Decks.IndexOf(this);
+				int other = index == Loading.NumDecks - 1 ? index - 1 : Loading.NumDecks - 1;
+				if (other >= 0) {
+					HoleLoadingDeck absorber = Loading.Decks[other];
+					value = Math.Max(0, Math.Min(value, LengthValue + absorber.LengthValue));
+					absorber.LengthValue += LengthValue - value;
+				}
+				LengthValue = value;
+				Loading.UpdatePositions();
+			}
+		}
+
+		/// <summary>Sets this deck's length alone; the caller updates the positions.</summary>
+		public double LengthSetter
+		{
+			set { LengthValue = value; }
+		}
+
+		public double DeckStart { get; internal set; }
+		public double DeckEnd => DeckStart + LengthValue;
+		public double DeckCentre => DeckStart + LengthValue / 2;
+
+		/// <summary>The stratum (1-based intercept) the deck was loaded for.</summary>
+		public int Strata { get; set; }
+
+		public double Density => _Explosive.Density;
+		public double Weight { get; private set; }
+		public int RoundedNItems { get; private set; }
+		/// <summary>The length of the column before its gassing expands it.</summary>
+		public double UngassedLength { get; set; }
+
+		/// <summary>Limit codes: above 0 a length, -1 none, -2 the deck length, -3 a percentage.</summary>
+		public double MinLimit { get; set; } = -1;
+		public double MaxLimit { get; set; } = -1;
+		public double MinLimitPC { get; set; }
+		public double MaxLimitPC { get; set; }
+
+		public bool IsStemming => _Explosive.Stemming;
+		public bool IsNonExplosive => _Explosive.Stemming || _Explosive.RID == ExplResource.RID_AIR;
+
+		/// <summary>
+		/// Weight of bulk product is pi * d^2 * rho / 4000 per metre (d in mm, rho in g/cc);
+		/// packaged product comes in whole items of its pack weight.
+		/// </summary>
+		public void UpdateDeckWeightNitems()
+		{
+			double bulk = Math.PI * Math.Pow(Loading.Diameter, 2) * Density / 4000 * LengthValue;
+			if (_Explosive.Packaged && _Explosive.PackWght > 0) {
+				RoundedNItems = (int)Math.Round(bulk / _Explosive.PackWght);
+				Weight = RoundedNItems * _Explosive.PackWght;
+			} else {
+				RoundedNItems = 0;
+				Weight = bulk;
+			}
+		}
+
+		internal HoleLoadingDeck Copy(HoleLoading owner)
+		{
+			var copy = (HoleLoadingDeck)MemberwiseClone();
+			copy.Loading = owner;
+			return copy;
+		}
+
+		#region IXmlSerializable Members
+		public XmlSchema GetSchema()
+		{
+			return null;
+		}
+
+		public void ReadXml(XmlReader reader)
+		{
+			var xr = (XmlExtendedReader)reader;
+			Explosive = (ExplResource)xr.ReadObjectValue("Expl");
+			LengthValue = xr.ReadDouble("Length", 0);
+			Strata = xr.ReadInt("Strata", 0);
+			UngassedLength = xr.ReadDouble("UngassedLength", 0);
+			MinLimit = xr.ReadDouble("MinLimit", -1);
+			MaxLimit = xr.ReadDouble("MaxLimit", -1);
+			MinLimitPC = xr.ReadDouble("MinLimitPC", 0);
+			MaxLimitPC = xr.ReadDouble("MaxLimitPC", 0);
+		}
+
+		public void WriteXml(XmlWriter writer)
+		{
+			var xw = (XmlExtendedWriter)writer;
+			xw.WriteObjectRef("Expl", _Explosive);
+			xw.WriteValue("Length", LengthValue);
+			xw.WriteValue("Strata", Strata);
+			xw.WriteValue("UngassedLength", UngassedLength);
+			xw.WriteValue("MinLimit", MinLimit);
+			xw.WriteValue("MaxLimit", MaxLimit);
+			xw.WriteValue("MinLimitPC", MinLimitPC);
+			xw.WriteValue("MaxLimitPC", MaxLimitPC);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,40 @@
+// Stand-in for the Galmevo.WinForms library: the number formats of the program's editor
+// classes ("DIAMETER", "HOLE_LENGTH", ...), in the user's units.
+using System.Collections.Generic;
+using Galmevo.Utils;
+
+namespace Galmevo.WinForms
+{
+	public class UINumberEditSettings
+	{
+		public int NumDecimal { get; set; } = 2;
+		public int NumDecimalImperial { get; set; } = 2;
+	}
+
+	public static class UIEditControlsMgr
+	{
+		private static readonly Dictionary<string, UINumberEditSettings> _settings = new Dictionary<string, UINumberEditSettings>();
+
+		/// <summary>The settings of an editor class; a class not yet seen gets the default settings.</summary>
+		public static UINumberEditSettings GetUIClassSettings(string className)
+		{
+			if (!_settings.TryGetValue(className, out UINumberEditSettings settings)) {
+				_settings[className] = settings = new UINumberEditSettings();
+			}
+			return settings;
+		}
+
+		/// <summary>The .NET number format of the class in the current units, e.g. "F2".</summary>
+		public static string UINumberFormat(string className)
+		{
+			UINumberEditSettings settings = GetUIClassSettings(className);
+			return "F" + (UnitsMgr.IsMetric ? settings.NumDecimal : settings.NumDecimalImperial);
+		}
+
+		/// <summary>The value in the user's units with the class's decimals and the unit.</summary>
+		public static string DecimalFormatStr(string className, double value, UnitType type)
+		{
+			return UnitsMgr.DisplayStrWithUnits(value, type, UINumberFormat(className));
+		}
+	}
+}
