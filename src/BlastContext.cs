@@ -23,10 +23,16 @@ namespace Galmevo.CommonDesign
 	{
 		/// <summary>The names of the material types, by material type index.</summary>
 		public List<string> MaterialTypes { get; set; } = new List<string>();
+		/// <summary>The names of the drilling (MWD) logs a hole may carry.</summary>
+		public List<string> LogDataNames { get; set; } = new List<string>();
+		/// <summary>The log in use, 1-based into LogDataNames.</summary>
+		public int HoleLogDataSource { get; set; } = 1;
 	}
 
 	/// <summary>The blast's design settings.</summary>
 	public class DesignData
 	{
+		/// <summary>The shortest deck that drilling profile rules may leave.</summary>
+		public double MinProfileDeckLength { get; set; }
 	}
 }

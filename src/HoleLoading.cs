@@ -41,7 +41,7 @@ namespace Galmevo.CommonDesign
 		public int FirstIntercept { get; set; }
 		public bool MwdRulesApplied { get; set; }
 		public bool SdobRulesApplied { get; set; }
-		public bool NonCosmosRulesApplied { get; set; }
+		public bool NonCosmosRuleApplied { get; set; }
 		/// <summary>True when the decks do not agree with the hole they were loaded into.</summary>
 		public bool Inconsistent { get; set; }
 		/// <summary>The cord traced up the hole from its uplines, or null when there is none.</summary>
@@ -114,6 +114,99 @@ namespace Galmevo.CommonDesign
 			}
 		}
 
+		/// <summary>
+		/// Splits a deck by the hole's drilling profile: along the deck, the profile value picks
+		/// the alternative whose range it falls in (from its value up to the next one's; below
+		/// the lowest, the lowest if its condition is less-than, else the deck's own product).
+		/// A change of pick must last the set's TriggerDist, and each new deck the longer of the
+		/// set's MinDeckLength and minDeckLength, or it stays with the deck above.
+		/// </summary>
+		public void ApplyMWDRules(Classes.MwdProfileAlternative profileRule, ILoadingRulesHoleData dataSource, HoleLoadingDeck deck, double minDeckLength)
+		{
+			const double step = 0.01;
+			profileRule.Reorder();
+			List<Classes.ProfileAlternate> alternates = profileRule.AlternateRuleLoadings;
+			if (alternates.Count == 0 || deck.Length <= 0) {
+				return;
+			}
+
+			ExplResource Pick(double value)
+			{
+				Classes.ProfileAlternate pick = alternates.LastOrDefault(a => value >= a.ProfileValue);
+				if (pick == null && alternates[0].Condition == RuleCondition.rcLessThan) {
+					pick = alternates[0];
+				}
+				return pick?.Explosive ?? deck.Explosive;
+			}
+
+			// Runs of one pick along the deck, as [start, end, product].
+			var runs = new List<Tuple<double, double, ExplResource>>();
+			for (double depth = deck.DeckStart; depth < deck.DeckEnd - 1e-9; depth += step) {
+				double end = Math.Min(depth + step, deck.DeckEnd);
+				ExplResource product = Pick(dataSource.GetProfile((depth + end) / 2));
+				if (runs.Count > 0 && runs[runs.Count - 1].Item3 == product) {
+					runs[runs.Count - 1] = Tuple.Create(runs[runs.Count - 1].Item1, end, product);
+				} else {
+					runs.Add(Tuple.Create(depth, end, product));
+				}
+			}
+
+			void MergeShort(double shortest)
+			{
+				for (int i = 0; i < runs.Count && runs.Count > 1; i++) {
+					if (runs[i].Item2 - runs[i].Item1 < shortest - 1e-9) {
+						int into = i == 0 ? 1 : i - 1;
+						double start = Math.Min(runs[i].Item1, runs[into].Item1), end = Math.Max(runs[i].Item2, runs[into].Item2);
+						runs[into] = Tuple.Create(start, end, runs[into].Item3);
+						runs.RemoveAt(i);
+						for (int j = runs.Count - 1; j > 0; j--) {
+							if (runs[j].Item3 == runs[j - 1].Item3) {
+								runs[j - 1] = Tuple.Create(runs[j - 1].Item1, runs[j].Item2, runs[j].Item3);
+								runs.RemoveAt(j);
+							}
+						}
+						i = -1;
+					}
+				}
+			}
+			MergeShort(profileRule.TriggerDist);
+			MergeShort(Math.Max(profileRule.MinDeckLength, minDeckLength));
+
+			int index = _Decks.IndexOf(deck);
+			var newDecks = runs.Select(r => {
+				HoleLoadingDeck part = deck.Copy(this);
+				part.Explosive = r.Item3;
+				part.LengthValue = r.Item2 - r.Item1;
+				return part;
+			}).ToList();
+			_Decks.RemoveAt(index);
+			_Decks.InsertRange(index, newDecks);
+			foreach (var pt in _InitPoints) {
+				if (pt.DeckInx > index) {
+					pt.DeckInx += newDecks.Count - 1;
+				} else if (pt.DeckInx == index) {
+					double depth = pt.Position == InitPointPosition.Top ? deck.DeckStart : pt.Position == InitPointPosition.Middle ? deck.DeckCentre : deck.DeckEnd;
+					int run = runs.FindIndex(r => depth <= r.Item2 + 1e-9);
+					pt.DeckInx = index + (run < 0 ? runs.Count - 1 : run);
+				}
+			}
+			UpdateLoading();
+		}
+
+		/// <summary>
+		/// Finds the stemming length over a column of that diameter (mm) and density (g/cc) at
+		/// which the scaled depth of burial of its top ten charge diameters,
+		/// (stemming + 5 diameters) / (their mass)^(1/3), equals the target. False when that
+		/// length lies outside 0 to stemLength.
+		/// </summary>
+		public static bool SolveScaledDepth(double stemLength, double sdobTarget, double diameter, double density, out double stemTop)
+		{
+			double d = diameter / 1000.0;
+			double mass = Math.PI * d * d / 4 * (10 * d) * density * 1000;
+			stemTop = sdobTarget * Math.Pow(mass, 1.0 / 3.0) - 5 * d;
+			return mass > 0 && stemTop >= 0 && stemTop <= stemLength;
+		}
+
 		/// <summary>Makes this loading a copy of another: its own decks and points, sharing the resources.</summary>
 		public void AssignData(HoleLoading source)
 		{
@@ -128,7 +221,7 @@ namespace Galmevo.CommonDesign
 			FirstIntercept = source.FirstIntercept;
 			MwdRulesApplied = source.MwdRulesApplied;
 			SdobRulesApplied = source.SdobRulesApplied;
-			NonCosmosRulesApplied = source.NonCosmosRulesApplied;
+			NonCosmosRuleApplied = source.NonCosmosRuleApplied;
 			Inconsistent = source.Inconsistent;
 			CordTracing = source.CordTracing;
 			UpdateLoading();
@@ -176,7 +269,7 @@ namespace Galmevo.CommonDesign
 			FirstIntercept = xr.ReadInt("FirstIntercept", 0);
 			MwdRulesApplied = xr.ReadBool("MwdRulesApplied", false);
 			SdobRulesApplied = xr.ReadBool("SdobRulesApplied", false);
-			NonCosmosRulesApplied = xr.ReadBool("NonCosmosRulesApplied", false);
+			NonCosmosRuleApplied = xr.ReadBool("NonCosmosRuleApplied", false);
 			Inconsistent = xr.ReadBool("Inconsistent", false);
 			CordTracing = (RMISSelector)xr.ReadObjectValue("CordTracing");
 			_Decks.Clear();
@@ -202,7 +295,7 @@ namespace Galmevo.CommonDesign
 			xw.WriteValue("FirstIntercept", FirstIntercept);
 			xw.WriteValue("MwdRulesApplied", MwdRulesApplied);
 			xw.WriteValue("SdobRulesApplied", SdobRulesApplied);
-			xw.WriteValue("NonCosmosRulesApplied", NonCosmosRulesApplied);
+			xw.WriteValue("NonCosmosRuleApplied", NonCosmosRuleApplied);
 			xw.WriteValue("Inconsistent", Inconsistent);
 			xw.WriteObjectRef("CordTracing", CordTracing);
 			xw.WriteList("Decks", _Decks);

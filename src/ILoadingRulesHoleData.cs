@@ -21,9 +21,16 @@ namespace Galmevo.CommonDesign
 
         double Grade { get; }
 
-        double AmtWater { get; }
+        double? AmtWater { get; }
 
-        double WetSides { get; }
+        double? WetSides { get; }
+
+        bool IsWet { get; }
+
+        /// <summary>
+        /// The designed length, or null for a hole with no design.
+        /// </summary>
+        double? DesignLength { get; }
 
         double Backfill { get; }
 
@@ -69,5 +76,15 @@ namespace Galmevo.CommonDesign
         /// Returns maximum, minimum and average of the profile through out parameters.
         /// </summary>
         void GetProfileStats(out double max, out double min, out double average);
+
+        /// <summary>
+        /// The deepest depth of the profile in use.
+        /// </summary>
+        double MaxProfileDepth();
+
+        /// <summary>
+        /// Tells the hole that loading rules have built its loading.
+        /// </summary>
+        void RuleApplied();
     }
 }
