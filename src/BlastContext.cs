@@ -27,6 +27,8 @@ namespace Galmevo.CommonDesign
 		public List<string> LogDataNames { get; set; } = new List<string>();
 		/// <summary>The log in use, 1-based into LogDataNames.</summary>
 		public int HoleLogDataSource { get; set; } = 1;
+		/// <summary>True when the blast loads wet-sided holes by their own rules.</summary>
+		public bool EnableWetSidesLoading { get; set; }
 	}
 
 	/// <summary>The blast's design settings.</summary>
@@ -34,5 +36,9 @@ namespace Galmevo.CommonDesign
 	{
 		/// <summary>The shortest deck that drilling profile rules may leave.</summary>
 		public double MinProfileDeckLength { get; set; }
+		/// <summary>The shortest deck loading rules may leave; 0 for no limit.</summary>
+		public double MinDeckLength { get; set; }
+		/// <summary>The shortest deck the wet-sides split may leave, when MinDeckLength is 0.</summary>
+		public double MinWetSidesDeckLength { get; set; }
 	}
 }

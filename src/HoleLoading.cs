@@ -47,6 +47,9 @@ namespace Galmevo.CommonDesign
 		/// <summary>The cord traced up the hole from its uplines, or null when there is none.</summary>
 		public RMISSelector CordTracing { get; set; }
 
+		/// <summary>True when the decks were loaded for the strata the hole crosses.</summary>
+		public bool IsStrataLoading { get; private set; }
+
 		/// <summary>
 		/// The loaded length. Setting it lengthens the bottom deck, or shortens the decks from
 		/// the bottom up.
@@ -55,6 +58,9 @@ namespace Galmevo.CommonDesign
 		{
 			get { return _Length; }
 			set {
+				if (_Decks.Count == 0) {
+					_Decks.Add(new HoleLoadingDeck(this));
+				}
 				double diff = value - _Decks.Sum(d => d.LengthValue);
 				if (diff >= 0) {
 					_Decks[_Decks.Count - 1].LengthValue += diff;
@@ -112,6 +118,100 @@ namespace Galmevo.CommonDesign
 			foreach (var deck in _Decks) {
 				deck.UpdateDeckWeightNitems();
 			}
+		}
+
+		/// <summary>Removes every deck and initiation point; the loading is then 0 long.</summary>
+		public void Clear()
+		{
+			_Decks.Clear();
+			_InitPoints.Clear();
+			_Length = 0;
+		}
+
+		/// <summary>Leaves one deck of air over the whole length.</summary>
+		public void EmptyHole()
+		{
+			double length = _Length;
+			Clear();
+			_Decks.Add(new HoleLoadingDeck(this) { LengthValue = length });
+			UpdateLoading();
+		}
+
+		/// <summary>Cuts the loading off at a depth: decks below go with their initiation points.</summary>
+		public void Truncate(double length)
+		{
+			UpdatePositions();
+			int keep = _Decks.FindIndex(d => d.DeckEnd >= length - 1e-9) + 1;
+			if (keep <= 0) {
+				return;
+			}
+			_Decks.RemoveRange(keep, _Decks.Count - keep);
+			_InitPoints.RemoveAll(p => p.DeckInx >= keep);
+			_Decks[keep - 1].LengthValue = Math.Max(0, length - _Decks[keep - 1].DeckStart);
+			UpdateLoading();
+		}
+
+		/// <summary>Adds a deck of the backfill product (by RID) below the loading.</summary>
+		public void AddBackfill(double length, string backfillRID)
+		{
+			if (length <= 0) {
+				return;
+			}
+			var deck = new HoleLoadingDeck(this) { LengthValue = length };
+			deck.Explosive = BlastContext.Context?.Resources.GetResource(backfillRID) as ExplResource;
+			_Decks.Add(deck);
+			UpdateLoading();
+		}
+
+		/// <summary>
+		/// Joins neighbouring decks of the same product (and, unless ignoreStrata, the same
+		/// stratum) into one.
+		/// </summary>
+		public void ConcatenateDecks(bool ignoreStrata)
+		{
+			for (int i = _Decks.Count - 1; i > 0; i--) {
+				HoleLoadingDeck upper = _Decks[i - 1], lower = _Decks[i];
+				if (upper.Explosive.RID == lower.Explosive.RID && (ignoreStrata || upper.Strata == lower.Strata)) {
+					JoinDeck(i, i - 1);
+				}
+			}
+			UpdateLoading();
+		}
+
+		/// <summary>Gives decks shorter than the minimum to the deck above (the top one to the deck below).</summary>
+		public void RemoveShortDecks(double minLength)
+		{
+			for (int i = _Decks.Count - 1; i >= 0 && _Decks.Count > 1; i--) {
+				if (_Decks[i].LengthValue < minLength) {
+					JoinDeck(i, i == 0 ? 1 : i - 1);
+				}
+			}
+			UpdateLoading();
+		}
+
+		/// <summary>Adds deck index's length to deck into and removes it; its initiation points follow.</summary>
+		private void JoinDeck(int index, int into)
+		{
+			_Decks[into].LengthValue += _Decks[index].LengthValue;
+			_Decks.RemoveAt(index);
+			foreach (var pt in _InitPoints) {
+				if (pt.DeckInx == index) {
+					pt.DeckInx = into > index ? into - 1 : into;
+				} else if (pt.DeckInx > index) {
+					pt.DeckInx--;
+				}
+			}
+		}
+
+		/// <summary>Marks the loading inconsistent when a deck is outside its fixed length limits.</summary>
+		public void ConfirmLimits()
+		{
+			Inconsistent = _Decks.Any(d => d.MinLimit > 0 && d.LengthValue < d.MinLimit - 1e-6 || d.MaxLimit > 0 && d.LengthValue > d.MaxLimit + 1e-6);
+		}
+
+		public void SetIsStrataLoading()
+		{
+			IsStrataLoading = _Decks.Any(d => d.Strata > 0);
 		}
 
 		/// <summary>
@@ -367,6 +467,9 @@ namespace Galmevo.CommonDesign
 		public double DeckEnd => DeckStart + LengthValue;
 		public double DeckCentre => DeckStart + LengthValue / 2;
 
+		/// <summary>A template deck that stretches or shrinks to fit the hole.</summary>
+		public bool Variable { get; set; }
+
 		/// <summary>The stratum (1-based intercept) the deck was loaded for.</summary>
 		public int Strata { get; set; }
 
@@ -420,6 +523,7 @@ namespace Galmevo.CommonDesign
 			Explosive = (ExplResource)xr.ReadObjectValue("Expl");
 			LengthValue = xr.ReadDouble("Length", 0);
 			Strata = xr.ReadInt("Strata", 0);
+			Variable = xr.ReadBool("Variable", false);
 			UngassedLength = xr.ReadDouble("UngassedLength", 0);
 			MinLimit = xr.ReadDouble("MinLimit", -1);
 			MaxLimit = xr.ReadDouble("MaxLimit", -1);
@@ -433,6 +537,7 @@ namespace Galmevo.CommonDesign
 			xw.WriteObjectRef("Expl", _Explosive);
 			xw.WriteValue("Length", LengthValue);
 			xw.WriteValue("Strata", Strata);
+			xw.WriteValue("Variable", Variable);
 			xw.WriteValue("UngassedLength", UngassedLength);
 			xw.WriteValue("MinLimit", MinLimit);
 			xw.WriteValue("MaxLimit", MaxLimit);

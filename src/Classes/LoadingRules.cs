@@ -8,14 +8,11 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using System.IO;
-using Adapa.Utils;
-using Adapa.Utils.IO;
-using Adapa.WinForms;
-using Adapa.WinForms.IO;
+using Calnoza.Utils;
+using Calnoza.Utils.IO;
+using Calnoza.WinForms;
 using Galmevo.CommonDesign.Interfaces;
 using Galmevo.RMLibrary;
-using Galmevo.RMLibrary.Schema;
-using Galmevo.RMLibrary.SelectorTypes;
 using Galmevo.Utils;
 using Galmevo.Utils.UndoManager;
 
@@ -282,12 +279,16 @@ namespace Galmevo.CommonDesign.Classes
             {
                 rule.SetNewManager(mgr);
             }
+            foreach (var rule in _StrataRules)
+            {
+                rule.SetNewManager(mgr);
+            }
         }
         public void SaveToStream(Stream s, RMSelectorMgr mgr)
         {
             XmlExtendedWriter xw = new XmlExtendedWriter(s, Encoding.UTF8);
-            xw.XmlRootName = "InitiationRules";
-            xw.Description = "Initiation rules";
+            xw.XmlRootName = "LoadingRules";
+            xw.Description = "Loading rules";
             xw.BeginDoc();
             xw.WriteValue("Resources", mgr);
             xw.WriteValue("Rules", this);

@@ -4,9 +4,8 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Collections;
-using Adapa.Utils;
-using Adapa.Utils.IO;
-using Galmevo.RMLibrary.SelectorTypes;
+using Calnoza.Utils;
+using Calnoza.Utils.IO;
 using Galmevo.Utils;
 using Galmevo.Utils.UndoManager;
 

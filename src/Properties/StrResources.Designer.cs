@@ -26,7 +26,7 @@ namespace Galmevo.CommonDesign.Properties
 
 		internal static string stInclindedMore => ResourceManager.GetString("stInclindedMore", Culture);
 
-		internal static string stWetSides => ResourceManager.GetString("stWetSides", Culture);
+		internal static string stWetSides2 => ResourceManager.GetString("stWetSides2", Culture);
 
 		internal static string stInconsistentDecks => ResourceManager.GetString("stInconsistentDecks", Culture);
 

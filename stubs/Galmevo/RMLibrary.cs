@@ -255,6 +255,29 @@ namespace Galmevo.RMLibrary
 			return selector;
 		}
 
+		/// <summary>Drops the resources and selectors whose RID came before.</summary>
+		public void Pack()
+		{
+			var resources = Resources.GroupBy(r => r.RID).Select(g => g.First()).ToList();
+			Resources.Clear();
+			resources.ForEach(Add);
+			var selectors = _selectors.GroupBy(s => s.RID).Select(g => g.First()).ToList();
+			_selectors.Clear();
+			_selectors.AddRange(selectors);
+		}
+
+		/// <summary>Adds the other manager's resources and selectors whose RID this one lacks.</summary>
+		public void MergeSelectorsAndResources(RMSelectorMgr other)
+		{
+			foreach (BaseResource resource in other.Resources.Where(r => GetResource(r.RID) == null)) {
+				Add(resource);
+			}
+			foreach (RMISSelector selector in other._selectors.Where(s => GetSelector(s.RID, false) == null)) {
+				selector.DeviceResource = (ISResource)GetResource(selector.DeviceResource) ?? selector.DeviceResource;
+				_selectors.Add(selector);
+			}
+		}
+
 		public override void ReadXml(XmlReader reader)
 		{
 			base.ReadXml(reader);
