@@ -29,6 +29,8 @@ namespace Galmevo.CommonDesign
 		public int HoleLogDataSource { get; set; } = 1;
 		/// <summary>True when the blast loads wet-sided holes by their own rules.</summary>
 		public bool EnableWetSidesLoading { get; set; }
+		/// <summary>The blast's own variable density settings, first taken from the user's preferences.</summary>
+		public Classes.VariableDensitySettings VariableDensitySettings { get; set; } = new Classes.VariableDensitySettings();
 	}
 
 	/// <summary>The blast's design settings.</summary>

@@ -2,7 +2,6 @@ using Calnoza.Utils.IO;
 using Calnoza.WinForms;
 using Galmevo.CommonDesign.Forms;
 using Galmevo.Utils;
-using Galmevo.Utils.IO;
 using Galmevo.Utils.UndoManager;
 using System;
 using System.Collections.Generic;

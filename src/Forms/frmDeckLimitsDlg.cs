@@ -47,7 +47,7 @@ namespace Galmevo.CommonDesign.Forms
 
                 if (maxLength > 0)
                 {
-                    dlg._MaxLen = UnitsMgr.ConvertExternal(maxLength, UnitType.Metres);
+                    dlg._MaxLen = UnitsMgr.Convert(maxLength, UnitType.Metres);
                 }
                 else
                 {
@@ -55,14 +55,14 @@ namespace Galmevo.CommonDesign.Forms
                 }
                 if (minLength > 0)
                 {
-                    dlg._MinLen = UnitsMgr.ConvertExternal(minLength, UnitType.Metres);
+                    dlg._MinLen = UnitsMgr.Convert(minLength, UnitType.Metres);
                 }
                 else
                 {
                     dlg._MinLen = minLength;
                 }
 
-                dlg._Length = UnitsMgr.ConvertExternal(length, UnitType.Metres);
+                dlg._Length = UnitsMgr.Convert(length, UnitType.Metres);
 
                 dlg.editMaxPC.Value = Convert.ToDecimal(maxLengthPC);
                 dlg.editMinPC.Value = Convert.ToDecimal(minLengthPC);

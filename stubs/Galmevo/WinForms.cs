@@ -1,6 +1,8 @@
 // Stand-in for the Galmevo.WinForms library: the number formats of the program's editor
-// classes ("DIAMETER", "HOLE_LENGTH", ...), in the user's units.
+// classes ("DIAMETER", "HOLE_LENGTH", ...), in the user's units, and their use on a screen's editors.
 using System.Collections.Generic;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using Galmevo.Utils;
 
 namespace Galmevo.WinForms
@@ -22,6 +24,18 @@ namespace Galmevo.WinForms
 				_settings[className] = settings = new UINumberEditSettings();
 			}
 			return settings;
+		}
+
+		/// <summary>Gives each number editor whose Tag names an editor class that class's decimals.</summary>
+		public static void SetUIEditors(Control parent)
+		{
+			foreach (Control control in parent.Controls) {
+				if (control is SpinEdit spin && spin.Tag is string className) {
+					UINumberEditSettings settings = GetUIClassSettings(className);
+					spin.DecimalPlaces = UnitsMgr.IsMetric ? settings.NumDecimal : settings.NumDecimalImperial;
+				}
+				SetUIEditors(control);
+			}
 		}
 
 		/// <summary>The .NET number format of the class in the current units, e.g. "F2".</summary>
