@@ -69,6 +69,8 @@ namespace Galmevo.RMLibrary
 		public bool Decoupled { get; set; }
 		public double PackWght { get; set; }
 		public string PackName { get; set; }
+		/// <summary>The gassing data of a variable density product; null for other products.</summary>
+		public DensityData CalculatedDensityData { get; set; }
 
 		public override void ReadXml(XmlReader reader)
 		{
@@ -92,6 +94,33 @@ namespace Galmevo.RMLibrary
 			xw.WriteValue("Decoupled", Decoupled);
 			xw.WriteValue("PackWght", PackWght);
 			xw.WriteValue("PackName", PackName);
+		}
+	}
+
+	/// <summary>The critical density (g/cc) of a product in holes of a range of diameters (mm).</summary>
+	public class CriticalDensity
+	{
+		public double MinDiameter { get; set; }
+		public double MaxDiameter { get; set; }
+		public double Density { get; set; }
+	}
+
+	/// <summary>How a gassed product behaves: densities in g/cc, yield stress in Pa.</summary>
+	public class DensityData
+	{
+		public List<Galmevo.RMLibrary.CriticalDensity> CriticalDensities { get; } = new List<Galmevo.RMLibrary.CriticalDensity>();
+		public double TargetCupDensity { get; set; }
+		public double MaxDensity { get; set; }
+		public double LoadedDensity { get; set; }
+		public double YieldStress { get; set; }
+
+		/// <summary>The critical density for a diameter: that of the range holding it, else of the nearest range; 0 with none.</summary>
+		public double CriticalDensity(double diameter)
+		{
+			Galmevo.RMLibrary.CriticalDensity nearest = CriticalDensities
+				.OrderBy(c => diameter < c.MinDiameter ? c.MinDiameter - diameter : diameter > c.MaxDiameter ? diameter - c.MaxDiameter : 0)
+				.FirstOrDefault();
+			return nearest?.Density ?? 0;
 		}
 	}
 
