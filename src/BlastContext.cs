@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Galmevo.RMLibrary;
 
@@ -11,7 +12,14 @@ namespace Galmevo.CommonDesign
 	{
 		public static BlastContext Context { get; set; }
 
-		public RMSelectorMgr Resources { get; set; } = new RMSelectorMgr();
+		public BlastContext()
+		{
+			PickLists = new RMPickListMgr(Resources);
+		}
+
+		public RMSelectorMgr Resources { get; } = new RMSelectorMgr();
+		public RMPickListMgr PickLists { get; }
+		public BlastHeader BlastHeader { get; set; } = new BlastHeader();
 		public DefaultValues SPDefaultValues { get; set; } = new DefaultValues();
 		public DesignData SPDesignData { get; set; } = new DesignData();
 		/// <summary>The names of the hole types, by hole type index.</summary>
@@ -31,6 +39,20 @@ namespace Galmevo.CommonDesign
 		public bool EnableWetSidesLoading { get; set; }
 		/// <summary>The blast's own variable density settings, first taken from the user's preferences.</summary>
 		public Classes.VariableDensitySettings VariableDensitySettings { get; set; } = new Classes.VariableDensitySettings();
+		/// <summary>How the blast's loading charts colour explosives, first taken from the user's preferences.</summary>
+		public Classes.LoadingVisualisationPrefs LoadingVisualisationPrefs { get; set; } = new Classes.LoadingVisualisationPrefs();
+	}
+
+	/// <summary>The blast's header: where it is.</summary>
+	public class BlastHeader
+	{
+		/// <summary>The blast's measurement site, or null for a blast with none.</summary>
+		public CosmosSettings CosmosSettings { get; set; }
+	}
+
+	public class CosmosSettings
+	{
+		public Guid SiteID { get; set; }
 	}
 
 	/// <summary>The blast's design settings.</summary>

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Calnoza.WinForms;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using Galmevo.CommonDesign.Classes;
 using Galmevo.CommonDesign.Properties;

@@ -22,7 +22,7 @@ namespace Calnoza.WinForms
 		public int asInteger(string key, int defValue) => TryGet(key, out string s) ? int.Parse(s, CultureInfo.InvariantCulture) : defValue;
 
 		/// <summary>The stored name or number of an enum value.</summary>
-		public Enum asEnum(string key, Type enumType, Enum defValue) => TryGet(key, out string s) ? (Enum)Enum.Parse(enumType, s) : defValue;
+		public object asEnum(string key, Type enumType, Enum defValue) => TryGet(key, out string s) ? Enum.Parse(enumType, s) : defValue;
 
 		public void SetValue(string key, object value) => _values[key] = Convert.ToString(value, CultureInfo.InvariantCulture);
 

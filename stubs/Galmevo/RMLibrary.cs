@@ -216,11 +216,60 @@ namespace Galmevo.RMLibrary
 		}
 	}
 
+	/// <summary>The RIDs of the resources a site does not use.</summary>
+	public class ResourceExclusions : HashSet<string>
+	{
+		public bool Check(string rid, string siteName) => Contains(rid);
+	}
+
+	public class PickListItem
+	{
+		public string XRID { get; set; }
+		public string Name { get; set; }
+	}
+
+	public class PickList
+	{
+		public List<PickListItem> Items { get; } = new List<PickListItem>();
+	}
+
+	/// <summary>Builds the lists of resources the user picks from.</summary>
+	public class RMPickListMgr
+	{
+		/// <summary>The list of the explosive products (not air).</summary>
+		public const string GetExplosives = "Explosives";
+
+		private readonly RMResourceMgr _resources;
+
+		public RMPickListMgr(RMResourceMgr resources)
+		{
+			_resources = resources;
+		}
+
+		/// <summary>The named list, by name; includeNone adds an empty first item, excluded drops the site's exclusions.</summary>
+		public PickList GetPickList(string listName, bool includeNone, bool excluded)
+		{
+			var list = new PickList();
+			if (includeNone) {
+				list.Items.Add(new PickListItem { XRID = "", Name = "" });
+			}
+			if (listName == GetExplosives) {
+				list.Items.AddRange(_resources.Resources.OfType<ExplResource>()
+					.Where(r => r.RID != ExplResource.RID_AIR && !(excluded && _resources.Exclusions.Check(r.RID, "")))
+					.OrderBy(r => r.Name)
+					.Select(r => new PickListItem { XRID = r.RID, Name = r.Name }));
+			}
+			return list;
+		}
+	}
+
 	/// <summary>Holds the resources of a blast, found by RID.</summary>
 	[XSerializable]
 	public class RMResourceMgr : IXmlSerializable
 	{
 		private readonly List<BaseResource> _resources = new List<BaseResource>();
+
+		public ResourceExclusions Exclusions { get; } = new ResourceExclusions();
 
 		public IList<BaseResource> Resources => _resources;
 
