@@ -25,6 +25,8 @@ namespace Galmevo.CommonDesign
 		public string HoleID { get; set; }
 		public double Length { get; set; }
 		public double? DesignLength { get; set; }
+		/// <summary>The length measured after drilling, or null when it was not measured.</summary>
+		public double? MeasuredLength { get; set; }
 		/// <summary>The diameter in mm.</summary>
 		public double Diameter { get; set; }
 		/// <summary>The angle from vertical, in radians.</summary>

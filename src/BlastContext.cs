@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using Galmevo.RMLibrary;
 
 namespace Galmevo.CommonDesign
@@ -41,6 +43,18 @@ namespace Galmevo.CommonDesign
 		public Classes.VariableDensitySettings VariableDensitySettings { get; set; } = new Classes.VariableDensitySettings();
 		/// <summary>How the blast's loading charts colour explosives, first taken from the user's preferences.</summary>
 		public Classes.LoadingVisualisationPrefs LoadingVisualisationPrefs { get; set; } = new Classes.LoadingVisualisationPrefs();
+		/// <summary>The names of the intercepts, from the top: "A" to "L" unless the blast names them.</summary>
+		public List<string> InterceptNames { get; set; } = Enumerable.Range(0, CDDefinitions.MAX_STRATA).Select(i => ((char)('A' + i)).ToString()).ToList();
+		/// <summary>The colours the strata between the horizons are drawn in.</summary>
+		public HorizonColours HorizonDefinedColours { get; set; } = new HorizonColours();
+		public bool HolesAreVertical { get; set; } = true;
+	}
+
+	/// <summary>One colour for each stratum, the last for what lies below the last horizon.</summary>
+	public class HorizonColours
+	{
+		public List<Color> Colors { get; set; } = Enumerable.Range(0, CDDefinitions.MAX_HORIZONS)
+			.Select(i => Color.FromArgb(255, 200 - i * 10, 150 + i * 8, 120 + i * 10)).ToList();
 	}
 
 	/// <summary>The blast's header: where it is.</summary>
@@ -64,5 +78,7 @@ namespace Galmevo.CommonDesign
 		public double MinDeckLength { get; set; }
 		/// <summary>The shortest deck the wet-sides split may leave, when MinDeckLength is 0.</summary>
 		public double MinWetSidesDeckLength { get; set; }
+		/// <summary>True when electronic delays may be given in fractions of a millisecond.</summary>
+		public bool AllowSubMSTiming { get; set; }
 	}
 }

@@ -469,6 +469,21 @@ namespace Galmevo.CommonDesign
 
 		/// <summary>A template deck that stretches or shrinks to fit the hole.</summary>
 		public bool Variable { get; set; }
+		/// <summary>True when the limits were set automatically, not by the user.</summary>
+		public bool AutoLimit { get; set; }
+		/// <summary>True when the deck's length was adjusted to reach its target powder factor.</summary>
+		public bool PFAdjusted { get; set; }
+		public double TargetPF { get; set; }
+		/// <summary>The product is loaded decoupled (smaller than the hole) in this deck.</summary>
+		public bool Decoupled { get; set; }
+		/// <summary>A gas bag or similar separator between two decks of the same product.</summary>
+		public bool IsPillow { get; set; }
+		/// <summary>The traced cord runs up through this deck.</summary>
+		public bool Upline { get; set; }
+		/// <summary>For an actual loading, the properties whose values were entered.</summary>
+		public DeckProperties ActualsEnteredForProperties { get; set; }
+		/// <summary>For an actual loading, true when the deck was loaded by the measuring system but not measured.</summary>
+		public bool? CosmosLoadedNotMeasured { get; set; }
 
 		/// <summary>The stratum (1-based intercept) the deck was loaded for.</summary>
 		public int Strata { get; set; }
@@ -524,6 +539,12 @@ namespace Galmevo.CommonDesign
 			LengthValue = xr.ReadDouble("Length", 0);
 			Strata = xr.ReadInt("Strata", 0);
 			Variable = xr.ReadBool("Variable", false);
+			AutoLimit = xr.ReadBool("AutoLimit", false);
+			PFAdjusted = xr.ReadBool("PFAdjusted", false);
+			TargetPF = xr.ReadDouble("TargetPF", 0);
+			Decoupled = xr.ReadBool("Decoupled", false);
+			IsPillow = xr.ReadBool("IsPillow", false);
+			Upline = xr.ReadBool("Upline", false);
 			UngassedLength = xr.ReadDouble("UngassedLength", 0);
 			MinLimit = xr.ReadDouble("MinLimit", -1);
 			MaxLimit = xr.ReadDouble("MaxLimit", -1);
@@ -538,6 +559,12 @@ namespace Galmevo.CommonDesign
 			xw.WriteValue("Length", LengthValue);
 			xw.WriteValue("Strata", Strata);
 			xw.WriteValue("Variable", Variable);
+			xw.WriteValue("AutoLimit", AutoLimit);
+			xw.WriteValue("PFAdjusted", PFAdjusted);
+			xw.WriteValue("TargetPF", TargetPF);
+			xw.WriteValue("Decoupled", Decoupled);
+			xw.WriteValue("IsPillow", IsPillow);
+			xw.WriteValue("Upline", Upline);
 			xw.WriteValue("UngassedLength", UngassedLength);
 			xw.WriteValue("MinLimit", MinLimit);
 			xw.WriteValue("MaxLimit", MaxLimit);

@@ -46,6 +46,13 @@ namespace Galmevo.CommonDesign
 			}
 		}
 
+		/// <summary>The bottom of the nearest upline deck above the point, or 0 when there is none.</summary>
+		public double GetNearestUpline()
+		{
+			HoleLoadingDeck upline = Loading.Decks.Take(DeckInx).LastOrDefault(d => d.Upline);
+			return upline?.DeckEnd ?? 0;
+		}
+
 		internal InitiationPoint Copy(HoleLoading owner)
 		{
 			var copy = (InitiationPoint)MemberwiseClone();

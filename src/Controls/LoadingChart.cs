@@ -14,7 +14,7 @@ using Utils = Galmevo.Utils;
 using Drawing = System.Drawing;
 using Forms = System.Windows.Forms;
 
-using Adapa.Utils;
+using Calnoza.Utils;
 using System.IO;
 using System.Drawing.Drawing2D;
 

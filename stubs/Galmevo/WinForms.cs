@@ -52,3 +52,16 @@ namespace Galmevo.WinForms
 		}
 	}
 }
+
+namespace Galmevo.WinForms
+{
+	/// <summary>Puts an enhanced metafile on the clipboard for the window that owns it.</summary>
+	public static class ClipboardMetafileHelper
+	{
+		public static bool PutEnhMetafileOnClipboard(System.IntPtr hWnd, System.Drawing.Imaging.Metafile metafile)
+		{
+			Clipboard.SetData(DataFormats.EnhancedMetafile, metafile);
+			return true;
+		}
+	}
+}

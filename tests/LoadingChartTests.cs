@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Calnoza.WinForms;
+using DevExpress.XtraPrinting;
+using Galmevo.CommonDesign.Classes;
+using Galmevo.CommonDesign.Controls;
+using Galmevo.RMLibrary;
+using Xunit;
+
+namespace Galmevo.CommonDesign.Tests
+{
+	public class LoadingChartTests
+	{
+		private readonly BlastContext _context = TestContext.NewBlast();
+		private readonly BaseHole _hole;
+		private readonly Color _stemColour, _anfoColour;
+
+		public LoadingChartTests()
+		{
+			var stem = _context.AddExplosive("STEM", 1.8, stemming: true);
+			var anfo = _context.AddExplosive("ANFO", 0.8);
+			_hole = new BaseHole { HoleID = "B7", Length = 12, Diameter = 200, CollarRL = 100 };
+			_hole.Loading.Decks[0].Explosive = anfo;
+			_hole.Loading.AddDeck(0, HoleDeckType.Standard).Length = 4;
+			_hole.Loading.Decks[0].Explosive = stem;
+			_hole.Loading.UpdateLoading();
+			_stemColour = LoadingColourLookup.GetDeckColor(_hole.Loading.Decks[0]);
+			_anfoColour = LoadingColourLookup.GetDeckColor(_hole.Loading.Decks[1]);
+		}
+
+		/// <summary>True for the colour itself or its shades where hatching blends it with white.</summary>
+		private static bool Near(Color pixel, Color colour)
+		{
+			return Math.Abs(pixel.R - colour.R) <= 16 && Math.Abs(pixel.G - colour.G) <= 16 && Math.Abs(pixel.B - colour.B) <= 16;
+		}
+
+		/// <summary>The first and last rows of the image that hold the colour, or null.</summary>
+		private static Tuple<int, int> Rows(Bitmap image, Color colour)
+		{
+			int first = -1, last = -1;
+			for (int y = 0; y < image.Height; y++) {
+				for (int x = 0; x < image.Width; x++) {
+					if (Near(image.GetPixel(x, y), colour)) {
+						if (first < 0) first = y;
+						last = y;
+						break;
+					}
+				}
+			}
+			return first < 0 ? null : Tuple.Create(first, last);
+		}
+
+		/// <summary>The stemming shows above the explosive, over a third of the hole, as the decks lie.</summary>
+		private void AssertDecksDrawn(Bitmap image)
+		{
+			var stem = Rows(image, _stemColour);
+			var anfo = Rows(image, _anfoColour);
+			Assert.NotNull(stem);
+			Assert.NotNull(anfo);
+			Assert.True(stem.Item2 < anfo.Item1 + 3, $"stemming rows {stem} are not above explosive rows {anfo}");
+			double third = (double)(stem.Item2 - stem.Item1) / (anfo.Item2 - stem.Item1);
+			Assert.InRange(third, 0.28, 0.38);
+		}
+
+		[Fact]
+		public void ImagesShowTheDecksWithDefaultOrGivenOptions()
+		{
+			using (Bitmap image = LoadingChart.GetImage(_hole, null, 600, 800, new bool[CDDefinitions.MAX_STRATA])) {
+				AssertDecksDrawn(image);
+			}
+			var prefs = new LoadingChartPrefs { Explos = LoadDiaShowPosition.DontShow, InitSys = LoadDiaShowPosition.DontShow, PrintFontSize = 10 };
+			using (Bitmap image = LoadingChart.GetImage(_hole, prefs, 600, 800, new bool[CDDefinitions.MAX_STRATA])) {
+				Assert.Null(Rows(image, _anfoColour));
+			}
+		}
+
+		[Fact]
+		public void UserPreferencesChooseWhatTheReportImageShows()
+		{
+			using (Bitmap image = LoadingChart.GetImageUserPrefs(_hole, 600, 800)) {
+				AssertDecksDrawn(image);
+			}
+			AppUtils.UserData.SetValue("LoadingChart/ExplDataPosition", LoadDiaShowPosition.DontShow);
+			try {
+				using (Bitmap image = LoadingChart.GetImageUserPrefs(_hole, 600, 800)) {
+					Assert.Null(Rows(image, _anfoColour));
+				}
+			} finally {
+				AppUtils.UserData.SetValue("LoadingChart/ExplDataPosition", LoadDiaShowPosition.ShowOnRight);
+			}
+		}
+
+		[Fact]
+		public void ChartOnScreenPaintsThePlannedOrActualLoading()
+		{
+			var actual = (HoleLoading)_hole.Loading.Clone();
+			actual.LoadingType = HoleLoadingType.Actual;
+			actual.Decks[1].Explosive = _context.AddExplosive("EMUL", 1.2);
+			_hole.ActualLoading = actual;
+			Color emulsion = LoadingColourLookup.GetDeckColor(actual.Decks[1]);
+
+			using (var form = new Form { ClientSize = new Size(500, 700) })
+			using (var chart = new LoadingChart { Dock = DockStyle.Fill, BackColor = Color.White }) {
+				form.Controls.Add(chart);
+				chart.Loading = _hole;
+				form.Show();
+				Application.DoEvents();
+				Bitmap Screen()
+				{
+					var bmp = new Bitmap(chart.Width, chart.Height);
+					chart.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+					return bmp;
+				}
+				using (Bitmap planned = Screen()) {
+					AssertDecksDrawn(planned);
+					Assert.Null(Rows(planned, emulsion));
+				}
+				chart.ShowActual = true;
+				using (Bitmap shown = Screen()) {
+					Assert.NotNull(Rows(shown, emulsion));
+					Assert.Null(Rows(shown, _anfoColour));
+				}
+			}
+		}
+
+		[Fact]
+		public void PrintPreviewPageHoldsTheChart()
+		{
+			var ps = new PrintingSystem();
+			var chart = new LoadingChart { BackColor = Color.White, Loading = _hole };
+			var link = new PrintableComponentLink(ps) { Component = chart };
+			link.CreateDocument();
+			Bitmap page = Assert.Single(ps.Pages);
+			Assert.Equal(new Size(827, 1169), page.Size);
+			AssertDecksDrawn(page);
+		}
+
+		[Fact]
+		public void ChartIsCopiedToTheClipboard()
+		{
+			using (var form = new Form { ClientSize = new Size(500, 700) })
+			using (var chart = new LoadingChart { Dock = DockStyle.Fill, BackColor = Color.White, Loading = _hole }) {
+				form.Controls.Add(chart);
+				form.Show();
+				Clipboard.SetText("before");
+				Assert.False(Clipboard.ContainsImage());
+				chart.CopyToClipboard();
+				// Mono's clipboard says it holds the image but does not hand it back in-process.
+				Assert.True(Clipboard.ContainsImage());
+			}
+		}
+	}
+}
