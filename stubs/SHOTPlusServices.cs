@@ -1,5 +1,5 @@
 // Plain stand-in for the host program's usage analytics service (SHOTPlus.Services). It
-// sends nothing anywhere; it only counts the views it was told of.
+// sends nothing anywhere.
 using System.Windows.Forms;
 
 namespace SHOTPlus.Services
@@ -8,11 +8,8 @@ namespace SHOTPlus.Services
 	{
 		public static AnalyticsService Instance { get; } = new AnalyticsService();
 
-		public int FormViews { get; private set; }
-
 		public void TrackFormView(Form form)
 		{
-			FormViews++;
 		}
 	}
 }

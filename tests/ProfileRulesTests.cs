@@ -46,6 +46,12 @@ namespace Galmevo.CommonDesign.Tests
 			var sections = Strata().GetMWDSections(hole, "Hardness");
 
 			Assert.Equal(1, BlastContext.Context.SPDefaultValues.HoleLogDataSource);
+			Assert.Equal(9.0, hole.GetProfile(5));
+			BlastContext.Context.SPDefaultValues.HoleLogDataSource = 2;
+			Assert.Equal(2.0, hole.GetProfile(4.0), 6);
+			hole.GetProfileStats(out double max, out double min, out double average);
+			Assert.Equal(new[] { 6.0, 1.0, 20.0 / 6 }, new[] { max, min, average });
+			BlastContext.Context.SPDefaultValues.HoleLogDataSource = 1;
 			Assert.Equal(3, sections.Count);
 			Assert.Null(sections[0]._Name);
 			Assert.Equal(4.0, sections[1]._Start, 1);

@@ -311,8 +311,6 @@ namespace Galmevo.RMLibrary
 	{
 		private readonly List<RMISSelector> _selectors = new List<RMISSelector>();
 
-		public IList<RMISSelector> Selectors => _selectors;
-
 		/// <summary>
 		/// The selector with that RID; with create, a missing one is made for the device of the
 		/// same RID, or for a new device of the kind the RID names.
