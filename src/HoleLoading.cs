@@ -273,23 +273,23 @@ namespace Galmevo.CommonDesign
 			MergeShort(Math.Max(profileRule.MinDeckLength, minDeckLength));
 
 			int index = _Decks.IndexOf(deck);
-			var newDecks = runs.Select(r => {
-				HoleLoadingDeck part = deck.Copy(this);
-				part.Explosive = r.Item3;
-				part.LengthValue = r.Item2 - r.Item1;
-				return part;
-			}).ToList();
-			_Decks.RemoveAt(index);
-			_Decks.InsertRange(index, newDecks);
+			// The points are moved while the split deck still stands, so each one's depth is read from it.
 			foreach (var pt in _InitPoints) {
 				if (pt.DeckInx > index) {
-					pt.DeckInx += newDecks.Count - 1;
+					pt.DeckInx += runs.Count - 1;
 				} else if (pt.DeckInx == index) {
-					double depth = pt.Position == InitPointPosition.Top ? deck.DeckStart : pt.Position == InitPointPosition.Middle ? deck.DeckCentre : deck.DeckEnd;
+					double depth = pt.Depth;
 					int run = runs.FindIndex(r => depth <= r.Item2 + 1e-9);
 					pt.DeckInx = index + (run < 0 ? runs.Count - 1 : run);
 				}
 			}
+			_Decks.RemoveAt(index);
+			_Decks.InsertRange(index, runs.Select(r => {
+				HoleLoadingDeck part = deck.Copy(this);
+				part.Explosive = r.Item3;
+				part.LengthValue = r.Item2 - r.Item1;
+				return part;
+			}));
 			UpdateLoading();
 		}
 
