@@ -20,15 +20,36 @@ namespace Galmevo.CommonDesign
 		private readonly double[] _Intercepts = Enumerable.Repeat(NO_INTERCEPT, CDDefinitions.MAX_INTERCEPTS).ToArray();
 		private HoleLoading _Loading;
 		private HoleDesignData _DesignData;
+		private double _Length;
+		private double _Diameter;
 
 		public HoleStateType HoleState { get; set; }
 		public string HoleID { get; set; }
-		public double Length { get; set; }
+		/// <summary>The hole's length; a loading the hole already has follows it.</summary>
+		public double Length
+		{
+			get { return _Length; }
+			set {
+				_Length = value;
+				if (_Loading != null) {
+					_Loading.Length = value;
+				}
+			}
+		}
 		public double? DesignLength { get; set; }
 		/// <summary>The length measured after drilling, or null when it was not measured.</summary>
 		public double? MeasuredLength { get; set; }
-		/// <summary>The diameter in mm.</summary>
-		public double Diameter { get; set; }
+		/// <summary>The diameter in mm; a loading the hole already has follows it.</summary>
+		public double Diameter
+		{
+			get { return _Diameter; }
+			set {
+				_Diameter = value;
+				if (_Loading != null) {
+					_Loading.Diameter = value;
+				}
+			}
+		}
 		/// <summary>The angle from vertical, in radians.</summary>
 		public double Angle { get; set; }
 		public double Bearing { get; set; }
@@ -38,7 +59,8 @@ namespace Galmevo.CommonDesign
 		public double Grade { get; set; }
 		public double? AmtWater { get; set; }
 		public double? WetSides { get; set; }
-		public bool IsWet => (AmtWater ?? 0) > 0 || (WetSides ?? 0) > 0;
+		/// <summary>True when the water or the wet sides are above the hole type's wet state tolerance.</summary>
+		public bool IsWet => (AmtWater ?? 0) > GetDesignData().WetStateTolerance || (WetSides ?? 0) > GetDesignData().WetStateTolerance;
 		public double Backfill { get; set; }
 		public double CollarRL { get; set; }
 		public double Temperature { get; set; }
@@ -95,10 +117,14 @@ namespace Galmevo.CommonDesign
 			return HoleArea;
 		}
 
-		/// <summary>The design data of the hole's type.</summary>
+		/// <summary>The design data of the hole's type: its defaults as the user saved them.</summary>
 		public HoleDesignData GetDesignData()
 		{
-			return _DesignData ?? (_DesignData = new HoleDesignData { HoleType = HoleType });
+			if (_DesignData == null) {
+				_DesignData = new HoleDesignData { HoleType = HoleType };
+				_DesignData.LoadDefaults();
+			}
+			return _DesignData;
 		}
 
 		public void RuleApplied()

@@ -219,14 +219,15 @@ namespace Galmevo.CommonDesign
 		/// the alternative whose range it falls in (from its value up to the next one's; below
 		/// the lowest, the lowest if its condition is less-than, else the deck's own product).
 		/// A change of pick must last the set's TriggerDist, and each new deck the longer of the
-		/// set's MinDeckLength and minDeckLength, or it stays with the deck above.
+		/// set's MinDeckLength and minDeckLength, or it stays with the deck above. A non-explosive
+		/// deck is left as it is.
 		/// </summary>
 		public void ApplyMWDRules(Classes.MwdProfileAlternative profileRule, ILoadingRulesHoleData dataSource, HoleLoadingDeck deck, double minDeckLength)
 		{
 			const double step = 0.01;
 			profileRule.Reorder();
 			List<Classes.ProfileAlternate> alternates = profileRule.AlternateRuleLoadings;
-			if (alternates.Count == 0 || deck.Length <= 0) {
+			if (alternates.Count == 0 || deck.Length <= 0 || deck.IsNonExplosive) {
 				return;
 			}
 

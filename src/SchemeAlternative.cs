@@ -53,10 +53,10 @@ namespace Galmevo.CommonDesign
 			MinHeight = depth;
 		}
 
+		/// <summary>Sets the height alone: the template's decks keep their lengths and are fitted when it loads a hole.</summary>
 		public void SetMaxHeight(double depth)
 		{
 			Height = depth;
-			Loading.Length = depth;
 		}
 
 		/// <summary>A height rounded to 0.1 of the user's length unit.</summary>

@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galmevo.CommonDesign.Classes;
 using Galmevo.RMLibrary;
+using Galmevo.Utils;
 using Xunit;
 
 namespace Galmevo.CommonDesign.Tests
@@ -71,9 +73,12 @@ namespace Galmevo.CommonDesign.Tests
 			BaseHole hole = Hole();
 			hole.Backfill = 1;
 			hole.DesignLength = 12;
+			HoleLoading loading = hole.Loading;
+			hole.Diameter = 229;
 
-			Assert.True(rules.ApplyLoadingRules(hole, hole.Loading, "GRAVEL", null));
+			Assert.True(rules.ApplyLoadingRules(hole, loading, "GRAVEL", null));
 			Assert.Equal("STEM:4.0/0 ANFO:7.0/0 GRAVEL:1.0/0", Decks(hole.Loading));
+			Assert.Equal(Math.PI * 229 * 229 * 0.8 / 4000 * 7, loading.Decks[1].Weight, 6);
 			Assert.Equal("Big holes", hole.Loading.TemplateName);
 			Assert.Equal(HoleLoadingType.Design, hole.Loading.LoadingType);
 			Assert.True(hole.Loading.NonCosmosRuleApplied);
@@ -88,13 +93,19 @@ namespace Galmevo.CommonDesign.Tests
 			hole.Backfill = 2;
 			Assert.True(rules.ApplyLoadingRules(hole, hole.Loading, "GRAVEL", null));
 			Assert.Equal("AIR:10.0/0 GRAVEL:2.0/0", Decks(hole.Loading));
+
+			hole.Length = 35;
+			Assert.True(rules.ApplyLoadingRules(hole, hole.Loading, "GRAVEL", null));
+			Assert.Equal("AIR:33.0/0 GRAVEL:2.0/0", Decks(hole.Loading));
 		}
 
 		[Fact]
 		public void WetSidesRuleGivesTheWetProductBelowTheWetSides()
 		{
 			var rules = new LoadingRules();
-			var rule = Rule("Wet sides", Scheme(20, (_stem, 4, false), (_anfo, 8, true)));
+			LoadingScheme scheme = Scheme(20, (_stem, 4, false), (_anfo, 8, true));
+			scheme.Alternates[0].Loading.AddInitPt(new InitiationPoint(null, InitPointPosition.Bottom), 1);
+			var rule = Rule("Wet sides", scheme);
 			rule.WaterState = 1;
 			rule.UseWetSideLoading = true;
 			rule.DryBufferDistance = 0.5;
@@ -105,8 +116,17 @@ namespace Galmevo.CommonDesign.Tests
 
 			Assert.True(rules.ApplyLoadingRules(hole, hole.Loading, "GRAVEL", null));
 			Assert.Equal("STEM:4.0/0 ANFO:4.5/0 EMUL:3.5/0", Decks(hole.Loading));
+			Assert.Equal(12.0, Assert.Single(hole.Loading.InitPoints).Depth, 9);
 			Assert.Equal("Wet sides(wet sides)", hole.Loading.TemplateName);
 			Assert.False(rules.HasWaterCondition());
+
+			// Water under the tolerance the user saved for the hole's type leaves the hole dry.
+			PreferenceMgr.UserData.SetDouble("SPDesignData/HoleTypeDefs3/WetstateTolerance", 0.35);
+			hole = Hole();
+			hole.HoleType = 2;
+			hole.AmtWater = 0.3;
+			Assert.True(rules.ApplyLoadingRules(hole, hole.Loading, "GRAVEL", null));
+			Assert.Equal("STEM:4.0/0 ANFO:8.0/0", Decks(hole.Loading));
 		}
 
 		[Fact]
@@ -139,7 +159,7 @@ namespace Galmevo.CommonDesign.Tests
 		public void RulesFileLoadsIntoAnotherManagerAndAppliesTheSame()
 		{
 			var rules = OrdinaryRules();
-			var strata = Rule("Seam", Scheme(20, (_emulsion, 1, true)));
+			var strata = Rule("Seam", Scheme(20, (_anfo, 1, true)));
 			strata.FirstIntercept = 2;
 			rules.AddStrataRule(strata);
 			string file = Path.GetTempFileName();
@@ -155,7 +175,7 @@ namespace Galmevo.CommonDesign.Tests
 				Assert.Equal(new[] { "Short holes", "Small holes", "Big holes" }, loaded.Rules.Select(r => r.RuleName));
 				Assert.Same(loaded.Rules, loaded.Rules[0].Rules);
 				Assert.Same(siteAnfo, loaded.Rules[2].Schemes[0].Alternates[0].Loading.Decks[1].Explosive);
-				Assert.Same(site.GetResource("EMUL"), loaded.StrataRules[0].Schemes[0].Alternates[0].Loading.Decks[0].Explosive);
+				Assert.Same(siteAnfo, loaded.StrataRules[0].Schemes[0].Alternates[0].Loading.Decks[0].Explosive);
 				Assert.Equal(180, loaded.Rules[2].MinDiameter);
 
 				BaseHole hole = Hole();
@@ -178,8 +198,21 @@ namespace Galmevo.CommonDesign.Tests
 			rules.SwapProducts("ANFO", "EMUL", -1, false);
 			Assert.Same(_emulsion, rules.Rules[1].Schemes[0].Alternates[0].Loading.Decks[1].Explosive);
 
+			rules.AddRule(Rule("Toe charge", Scheme(24, (_stem, 5, false), (_anfo, 15, true), (_emulsion, 2, false))));
+			rules.SetMaxDepth(40);
 			rules.SetMaxDepth(30);
 			Assert.All(rules.Rules, r => Assert.Equal(30, r.Schemes[0].Height));
+			BaseHole hole = Hole();
+			hole.Length = 24;
+			hole.Diameter = 160;
+			Assert.True(rules.ApplyLoadingRules(hole, hole.Loading, "GRAVEL", null));
+			Assert.Equal("STEM:5.0/0 ANFO:17.0/0 EMUL:2.0/0", Decks(hole.Loading));
+
+			rules.AddStrataRule(Rule("Seam", Scheme(20, (_stem, 1, true))));
+			rules.SwapProducts("STEM", "GRAVEL", 2, true);
+			rules.SwapProducts("STEM", "GRAVEL", 0, true);
+			Assert.Same(_gravel, rules.StrataRules[0].Schemes[0].Alternates[0].Loading.Decks[0].Explosive);
+			Assert.Same(_stem, rules.Rules[2].Schemes[0].Alternates[0].Loading.Decks[0].Explosive);
 
 			rules.Rules[0].WaterState = 0;
 			Assert.True(rules.HasWaterCondition());

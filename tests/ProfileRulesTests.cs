@@ -128,6 +128,10 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Equal(6.0, loading.Decks[2].DeckStart, 1);
 			Assert.Equal(12.0, loading.Length, 9);
 			Assert.Equal(2, loading.InitPoints[0].DeckInx);
+
+			loading.Decks[2].Explosive = null;
+			loading.ApplyMWDRules(rule, hole, loading.Decks[2], 0.5);
+			Assert.Equal(new[] { "AIR", "ANFO", "AIR" }, loading.Decks.Select(d => d.Explosive.RID));
 		}
 
 		[Fact]

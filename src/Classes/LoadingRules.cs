@@ -115,7 +115,7 @@ namespace Galmevo.CommonDesign.Classes
             if (resource is ISResource)
                 selector = BlastContext.Context.Resources.GetSelector(toRID, true);
 
-            if (irule > -1 && irule < _Rules.Count)
+            if (irule > -1 && irule < (strata ? _StrataRules : _Rules).Count)
             {
                 if (!strata)
                     _Rules[irule].SwapProducts(fromRID, resource, selector);
@@ -577,6 +577,8 @@ namespace Galmevo.CommonDesign.Classes
                                         // Because the loop runs downward, the inserted deck is
                                         // never visited again.
                                         var stemDeck = loading.AddDeck(i + 1, HoleDeckType.Standard);
+                                        // The points at the bottom of the split deck go with its lower part.
+                                        loading.InitPoints.Where(p => p.DeckInx == i && p.Position == InitPointPosition.Bottom).ToList().ForEach(p => p.DeckInx = i + 1);
                                         stemDeck.LengthSetter = loading.Decks[i].DeckEnd - x;
                                         stemDeck.Explosive = rule.WetProduct;
                                         loading.Decks[i].LengthSetter = x - currentValue;
