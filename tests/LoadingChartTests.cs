@@ -55,6 +55,17 @@ namespace Galmevo.CommonDesign.Tests
 			return first < 0 ? null : Tuple.Create(first, last);
 		}
 
+		private static bool IsDark(Color pixel) => pixel.GetBrightness() < 0.5f;
+
+		/// <summary>The dark pixels (lines and text) from column x0 to the right edge.</summary>
+		private static int Dark(Bitmap image, int x0 = 0)
+		{
+			return Enumerable.Range(x0, Math.Max(0, image.Width - x0)).Sum(x => Enumerable.Range(0, image.Height).Count(y => IsDark(image.GetPixel(x, y))));
+		}
+
+		/// <summary>The hole's right wall: the last dark column halfway down.</summary>
+		private static int HoleRight(Bitmap image) => Enumerable.Range(0, image.Width).Last(x => IsDark(image.GetPixel(x, image.Height / 2)));
+
 		/// <summary>The stemming shows above the explosive, over a third of the hole, as the decks lie.</summary>
 		private void AssertDecksDrawn(Bitmap image)
 		{
@@ -90,8 +101,19 @@ namespace Galmevo.CommonDesign.Tests
 				using (Bitmap image = LoadingChart.GetImageUserPrefs(_hole, 600, 800)) {
 					Assert.Null(Rows(image, _anfoColour));
 				}
+				// An initiator's title shows on the side the user chose.
+				var nonel = new ISResource { RID = "NONEL", Abbrev = "NONEL", Nom1 = 25, Kind = "NONEL" };
+				_hole.Loading.AddInitPt(new InitiationPoint(new RMISSelector { RID = "NONEL", DeviceResource = nonel }, InitPointPosition.Bottom), 1);
+				using (Bitmap left = LoadingChart.GetImageUserPrefs(_hole, 600, 800)) {
+					AppUtils.UserData.SetValue("LoadingChart/ISDataPosition", LoadDiaShowPosition.ShowOnRight);
+					using (Bitmap right = LoadingChart.GetImageUserPrefs(_hole, 600, 800)) {
+						Assert.Equal(0, Dark(left, HoleRight(left) + 50));
+						Assert.True(Dark(right, HoleRight(right) + 50) > 0, "no initiator text right of the hole");
+					}
+				}
 			} finally {
 				AppUtils.UserData.SetValue("LoadingChart/ExplDataPosition", LoadDiaShowPosition.ShowOnRight);
+				AppUtils.UserData.SetValue("LoadingChart/ISDataPosition", LoadDiaShowPosition.ShowOnLeft);
 			}
 		}
 
@@ -121,9 +143,16 @@ namespace Galmevo.CommonDesign.Tests
 					Assert.Null(Rows(planned, emulsion));
 				}
 				chart.ShowActual = true;
+				int inferredToe;
 				using (Bitmap shown = Screen()) {
 					Assert.NotNull(Rows(shown, emulsion));
 					Assert.Null(Rows(shown, _anfoColour));
+					inferredToe = Dark(shown);
+				}
+				// An unmeasured toe reads "*" and the unit, shorter than the measured "12.00m".
+				_hole.MeasuredLength = 12;
+				using (Bitmap shown = Screen()) {
+					Assert.True(inferredToe < Dark(shown), "the unmeasured toe's label is not the short placeholder");
 				}
 			}
 		}

@@ -55,9 +55,10 @@ namespace Galmevo.CommonDesign.Tests
 		{
 			AppUtils.UserData.SetValue(Prefix + "CustomColours", "EMUL^FF0000FF|GONE^FF00FF00|ANFO^FFFF0000");
 			AppUtils.UserData.SetValue(Prefix + "EnableCustomColours", true);
-			WithPage(null, false, (page, settings) => {
-				Assert.Equal(new[] { "EMUL", "ANFO" }, Rows(page).Select(r => r.RID));
+			WithPage(null, true, (page, settings) => {
+				Assert.Equal(new[] { "EMUL", "ANFO", "STEM" }, Rows(page).Select(r => r.RID));
 				Assert.Equal(Color.Blue.ToArgb(), Rows(page)[0].DisplayColor.ToArgb());
+				Assert.Equal(LoadingColourLookup.GetDefaultShotplusColor((ExplResource)_context.Resources.GetResource("STEM"), out bool found), Rows(page)[2].DisplayColor);
 				Assert.True(Ui.Field<GridControl>(page, "gridColours").Enabled);
 				Assert.EndsWith("These settings apply to new blasts only.", Ui.Field<LabelControl>(page, "labelHeading").Text);
 
@@ -65,7 +66,7 @@ namespace Galmevo.CommonDesign.Tests
 				bool restart = false;
 				settings.AcceptChanges(ref restart);
 			});
-			Assert.Equal("EMUL^FF0000FF|ANFO^FF008000", AppUtils.UserData.asString(Prefix + "CustomColours", null));
+			Assert.StartsWith("EMUL^FF0000FF|ANFO^FF008000|STEM^", AppUtils.UserData.asString(Prefix + "CustomColours", null));
 			Assert.True(AppUtils.UserData.asBool(Prefix + "EnableCustomColours", false));
 			Assert.Equal(0, AppUtils.UserData.asInteger(Prefix + "ColourSource", -1));
 		}
@@ -77,6 +78,8 @@ namespace Galmevo.CommonDesign.Tests
 			defaults.LoadingVisualisationPrefs.EnableCustomColours = true;
 			defaults.LoadingVisualisationPrefs.CustomColours.Add("STEM", new LoadingVisualisationRecord { RID = "STEM", Explosive = "STEM", DisplayColor = Color.Black });
 			_context.Resources.Exclusions.Add("EMUL");
+			WithPage(defaults, true, (page, settings) => Rows(page)[0].DisplayColor = Color.White);
+			Assert.Equal(Color.Black, defaults.LoadingVisualisationPrefs.CustomColours["STEM"].DisplayColor);
 			WithPage(defaults, true, (page, settings) => {
 				Assert.Equal(new[] { "STEM", "ANFO" }, Rows(page).Select(r => r.RID));
 				Assert.Equal(2, Grid(page).Rows.Count);

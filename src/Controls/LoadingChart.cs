@@ -1638,9 +1638,9 @@ namespace Galmevo.CommonDesign.Controls
 
                                 if (subTitle != "")
                                 {
-                                    // The wrap width is the distance from the text start to the
-                                    // hole's left wall; for right-hand text this is negative.
-                                    DrawStringWrap(gr, Font, Brushes.Black, subTitle, txtHeight, _HoleLeft - tempLeft1, new PointF(tempLeft1, tempBot), out int numLines);
+                                    // The wrap width runs from the text start to the hole's left
+                                    // wall, or for right-hand text to the chart's right edge.
+                                    DrawStringWrap(gr, Font, Brushes.Black, subTitle, txtHeight, (_ISDataPosition == LoadDiaShowPosition.ShowOnLeft ? _HoleLeft : rect.Right) - tempLeft1, new PointF(tempLeft1, tempBot), out int numLines);
                                     // Each entry is followed by a fifth-of-a-line gap; the
                                     // subtraction here and the addition below keep that gap at one
                                     // fifth.

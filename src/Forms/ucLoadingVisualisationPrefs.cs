@@ -75,9 +75,10 @@ namespace Galmevo.CommonDesign.Forms
                                                                              LoadingVisualisationPrefs.DEF_EnableCustomColours
                                                                             );
 
-                // This replaces the list built by PopulateGrid with only the stored entries, so
-                // explosives without a saved colour are not shown for user defaults.
+                // The stored entries; PopulateGrid then adds the pick list's explosives that have
+                // no saved colour.
                 CustomColoursFromString(AppUtils.UserData.asString(LoadingVisualisationPrefs.PREF_NODENAME + "/" + LoadingVisualisationPrefs.PREF_CustomColours, ""));
+                gridColours.RefreshDataSource();
             }
             else
             {
@@ -149,12 +150,7 @@ namespace Galmevo.CommonDesign.Forms
 
         private void PopulateGrid()
         {
-            _CustomColours.Clear();
-            // When _Settings is set, its records are added without cloning, so grid edits change
-            // them directly even if the page is cancelled.
-            if (_Settings != null)
-                _CustomColours.AddRange(_Settings.CustomColours.Values.OrderBy(x => x.Explosive));
-
+            // The records SetControlValues put in the list are kept.
             PickList list = BlastContext.Context.PickLists.GetPickList(RMPickListMgr.GetExplosives, false, false);
             foreach (PickListItem item in list.Items)
             {
