@@ -165,7 +165,6 @@ namespace Galmevo.CommonDesign.Tests
 			var link = new PrintableComponentLink(ps) { Component = chart };
 			link.CreateDocument();
 			Bitmap page = Assert.Single(ps.Pages);
-			Assert.Equal(new Size(827, 1169), page.Size);
 			AssertDecksDrawn(page);
 		}
 

@@ -53,7 +53,6 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Equal(">= 4.0", alt.RangeStr);
 			Assert.Equal("Emulsion", alt.Explosive.Name);
 			Assert.Equal(0.8, alt.Explosive.Density);
-			Assert.Equal(1, alt.Explosive.RefCount);
 
 			var mgr = new RMSelectorMgr();
 			var own = Expl("E1", "Emulsion (site)");

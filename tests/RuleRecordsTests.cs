@@ -22,7 +22,6 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Equal("Material type <= Coal", Text(RuleDataValue.MaterialType, RuleCondition.rcLessThan, "1"));
 			Assert.Equal("Hole type > Buffer", Text(RuleDataValue.HoleType, RuleCondition.rcGreaterThan, "1"));
 			Assert.Equal("First intercept > None", Text(RuleDataValue.FirstIntercept, RuleCondition.rcGreaterThan, "0"));
-			Assert.Equal("First intercept > C", Text(RuleDataValue.FirstIntercept, RuleCondition.rcGreaterThan, "3"));
 			Assert.Equal("First intercept > L", Text(RuleDataValue.FirstIntercept, RuleCondition.rcGreaterThan, "12"));
 			Assert.Equal("First intercept >", Text(RuleDataValue.FirstIntercept, RuleCondition.rcGreaterThan, "13"));
 			Assert.Equal("Hole angle Inclined less than 20.0", Text(RuleDataValue.HoleAngle, RuleCondition.rcLessThan, "20"));

@@ -261,7 +261,6 @@ namespace Calnoza.Utils.IO
 			return s == null ? defValue : int.Parse(s, CultureInfo.InvariantCulture);
 		}
 
-		public bool ReadBool(string name) => ReadBool(name, false);
 		public bool ReadBool(string name, bool defValue)
 		{
 			string s = Text(name);

@@ -14,11 +14,11 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.Utils
 {
-	public enum FormatType { None, Numeric, DateTime, Custom }
+	public enum FormatType { Numeric }
 
-	public enum HorzAlignment { Default, Near, Center, Far }
+	public enum HorzAlignment { Center, Far }
 
-	public enum WordWrap { Default, Wrap, NoWrap }
+	public enum WordWrap { Wrap }
 
 	public class FormatInfo
 	{
@@ -77,7 +77,7 @@ namespace DevExpress.Utils
 
 namespace DevExpress.XtraEditors.Controls
 {
-	public enum ButtonPredefines { Glyph, Combo, SpinUp, SpinDown, Ellipsis, Close, OK, Delete }
+	public enum ButtonPredefines { Combo }
 
 	public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
 
@@ -118,7 +118,7 @@ namespace DevExpress.XtraEditors.Repository
 	public class RepositoryItemSpinEdit : RepositoryItem
 	{
 		private readonly SpinEdit _owner;
-		private decimal _maxValue, _minValue;
+		private decimal _maxValue;
 
 		public RepositoryItemSpinEdit(SpinEdit owner = null)
 		{
@@ -129,17 +129,11 @@ namespace DevExpress.XtraEditors.Repository
 		public FormatInfo EditFormat { get; } = new FormatInfo();
 		public Mask.MaskProperties Mask { get; } = new Mask.MaskProperties();
 
-		/// <summary>With both limits 0 (the default) the value is not limited.</summary>
+		/// <summary>With 0 (the default) the value is not limited; otherwise it runs from 0 to this.</summary>
 		public decimal MaxValue
 		{
 			get { return _maxValue; }
 			set { _maxValue = value; _owner?.ApplyLimits(); }
-		}
-
-		public decimal MinValue
-		{
-			get { return _minValue; }
-			set { _minValue = value; _owner?.ApplyLimits(); }
 		}
 
 		/// <summary>A display format such as "F1" sets the decimals shown.</summary>
@@ -240,8 +234,8 @@ namespace DevExpress.XtraEditors
 
 		internal void ApplyLimits()
 		{
-			bool unlimited = Properties.MaxValue == 0 && Properties.MinValue == 0;
-			Minimum = unlimited ? -1000000000m : Properties.MinValue;
+			bool unlimited = Properties.MaxValue == 0;
+			Minimum = unlimited ? -1000000000m : 0;
 			Maximum = unlimited ? 1000000000m : Properties.MaxValue;
 		}
 	}

@@ -19,17 +19,17 @@ using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.Utils
 {
-	public enum DefaultBoolean { Default, True, False }
+	public enum DefaultBoolean { False }
 }
 
 namespace DevExpress.Data
 {
-	public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+	public enum SummaryItemType { Count }
 }
 
 namespace DevExpress.XtraEditors.Controls
 {
-	public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+	public enum BorderStyles { NoBorder }
 
 	public class RadioGroupItem
 	{
@@ -42,7 +42,6 @@ namespace DevExpress.XtraEditors.Controls
 		}
 
 		public object Value { get; set; }
-		public string Description => Button.Text;
 
 		public bool Enabled
 		{
@@ -210,7 +209,7 @@ namespace DevExpress.XtraGrid
 		private void BuildColumns()
 		{
 			_grid.Columns.Clear();
-			foreach (GridColumn column in MainView.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex)) {
+			foreach (GridColumn column in MainView.Columns.Where(c => c.Visible)) {
 				_grid.Columns.Add(new DataGridViewTextBoxColumn {
 					DataPropertyName = column.FieldName, HeaderText = column.Caption, Width = column.Width,
 					ReadOnly = column.OptionsColumn.ReadOnly || column.ColumnEdit is RepositoryItemColorEdit, Tag = column
@@ -264,7 +263,6 @@ namespace DevExpress.XtraGrid.Columns
 		public string FieldName { get; set; }
 		public string Name { get; set; }
 		public bool Visible { get; set; } = true;
-		public int VisibleIndex { get; set; }
 		public int Width { get; set; } = 100;
 		public RepositoryItem ColumnEdit { get; set; }
 		public OptionsColumn OptionsColumn { get; } = new OptionsColumn();

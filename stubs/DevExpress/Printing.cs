@@ -1,7 +1,6 @@
 // Plain stand-in for the DevExpress printing system. A PrintableComponentLink initialises its
 // IPrintable component, hands it the page areas (only "Detail" has room: the page's client
-// size, inside the margins), and renders the bricks it draws into a page image; ShowPreview
-// shows that page in a Windows Forms print preview.
+// size, inside the margins), and renders the bricks it draws into a page image.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -131,23 +130,6 @@ namespace DevExpress.XtraPrinting
 			}
 			PrintingSystem.Pages.Add(page);
 			Component.Finalize(PrintingSystem, this);
-		}
-
-		/// <summary>Shows the document's pages in a print preview.</summary>
-		public void ShowPreview()
-		{
-			if (PrintingSystem.Pages.Count == 0) {
-				CreateDocument();
-			}
-			int index = 0;
-			using (var document = new PrintDocument())
-			using (var preview = new PrintPreviewDialog { Document = document }) {
-				document.PrintPage += (s, e) => {
-					e.Graphics.DrawImage(PrintingSystem.Pages[index], e.PageBounds);
-					e.HasMorePages = ++index < PrintingSystem.Pages.Count;
-				};
-				preview.ShowDialog();
-			}
 		}
 	}
 }

@@ -15,13 +15,13 @@ namespace Galmevo.RMLibrary
 		public string RID { get; set; } = Guid.NewGuid().ToString("N");
 		public string Name { get; set; }
 		public string Abbrev { get; set; }
-		public int RefCount { get; private set; }
+		private int _refCount;
 
 		/// <summary>Counts one more user of the resource; a null resource is passed over.</summary>
 		public static void AddRef(BaseResource resource)
 		{
 			if (resource != null) {
-				resource.RefCount++;
+				resource._refCount++;
 			}
 		}
 
@@ -246,16 +246,13 @@ namespace Galmevo.RMLibrary
 			_resources = resources;
 		}
 
-		/// <summary>The named list, by name; includeNone adds an empty first item, excluded drops the site's exclusions.</summary>
+		/// <summary>The named list, by name (its one caller wants no empty first item, and the site's exclusions kept in).</summary>
 		public PickList GetPickList(string listName, bool includeNone, bool excluded)
 		{
 			var list = new PickList();
-			if (includeNone) {
-				list.Items.Add(new PickListItem { XRID = "", Name = "" });
-			}
 			if (listName == GetExplosives) {
 				list.Items.AddRange(_resources.Resources.OfType<ExplResource>()
-					.Where(r => r.RID != ExplResource.RID_AIR && !(excluded && _resources.Exclusions.Check(r.RID, "")))
+					.Where(r => r.RID != ExplResource.RID_AIR)
 					.OrderBy(r => r.Name)
 					.Select(r => new PickListItem { XRID = r.RID, Name = r.Name }));
 			}

@@ -114,5 +114,5 @@ namespace Galmevo.Utils
 
 namespace Galmevo.Utils.UndoManager
 {
-	public enum AssignDataType { NONE, All, DataSetData, atCopy, DeepCopy, CloneObject }
+	public enum AssignDataType { NONE, DataSetData, atCopy, DeepCopy, CloneObject }
 }
