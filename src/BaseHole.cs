@@ -60,7 +60,7 @@ namespace Galmevo.CommonDesign
 		public double? AmtWater { get; set; }
 		public double? WetSides { get; set; }
 		/// <summary>True when the water or the wet sides are above the hole type's wet state tolerance.</summary>
-		public bool IsWet => (AmtWater ?? 0) > GetDesignData().WetStateTolerance || (WetSides ?? 0) > GetDesignData().WetStateTolerance;
+		public bool IsWet => System.Math.Max(AmtWater ?? 0, WetSides ?? 0) > GetDesignData().WetStateTolerance;
 		public double Backfill { get; set; }
 		public double CollarRL { get; set; }
 		public double Temperature { get; set; }
