@@ -46,7 +46,7 @@ namespace Galmevo.CommonDesign
 			// The same offset is the default MaxSideAngle.
 			_MaxAngle = _Angle + 0.08726646259971647;
 			_MaxSubdrill = _Subdrill + 0.5;
-			_MaxBenchHeight = _BenchHeight ?? (20 + (0.1 * _BenchHeight)) ?? 20;
+			_MaxBenchHeight = (_BenchHeight + (0.1 * _BenchHeight)) ?? 20;
 			// The extra 0.0001 keeps the band non-empty when TargetPF is 0. With the default 0.1
 			// the max is 0.1101.
 			_MaxTargetPF = _TargetPF + 0.1 * _TargetPF + 0.0001;
@@ -60,7 +60,7 @@ namespace Galmevo.CommonDesign
 			// angle is under the offset.
 			_MinAngle = Math.Max (0.0, _Angle - 0.08726646259971647);
 			_MinSubdrill = 0.0;
-			_MinBenchHeight = _BenchHeight ?? (20 - (0.1 * _BenchHeight)) ?? 20;
+			_MinBenchHeight = (_BenchHeight - (0.1 * _BenchHeight)) ?? 20;
 			_MinTargetPF = 0.0;
 			_MinStemming = _Stemming - 0.1 * _Stemming;
 			_MinSideAngle = 0.0;
@@ -1113,7 +1113,7 @@ namespace Galmevo.CommonDesign
 			_MaxSpacing = _Spacing + 0.1 * _Spacing;
 			_MaxAngle = _Angle + 0.08726646259971647;
 			_MaxSubdrill = _Subdrill + 0.5;
-			_MaxBenchHeight = _BenchHeight ?? (20 + (0.1 * _BenchHeight)) ?? 20;
+			_MaxBenchHeight = (_BenchHeight + (0.1 * _BenchHeight)) ?? 20;
 			_MaxTargetPF = _TargetPF + 0.1 * _TargetPF + 0.0001;
 			_MaxStemming = _Stemming + 0.1 * _Stemming;
 			_MaxSideAngle = 0.08726646259971647;
@@ -1121,7 +1121,7 @@ namespace Galmevo.CommonDesign
 			_MinBurden = _Burden - 0.1 * _Burden;
 			_MinSpacing = _Spacing - 0.1 * _Spacing;
 			_MinAngle = Math.Max (0, _Angle - 0.08726646259971647);
-			_MinBenchHeight = _BenchHeight ?? (20 - (0.1 * _BenchHeight)) ?? 20;
+			_MinBenchHeight = (_BenchHeight - (0.1 * _BenchHeight)) ?? 20;
 			_MinStemming = _Stemming - 0.1 * _Stemming;
 
 			_GradeRL = PreferenceMgr.UserData.asDouble ("SPDesignData/HoleTypeDefs" + (_HoleType + 1) + '/' + PREF_DEFTOERL, -20.0);
@@ -1644,6 +1644,7 @@ namespace Galmevo.CommonDesign
 			_BaselineWidth = otherObj._BaselineWidth;
 
 			_HoleOffset = otherObj._HoleOffset;
+			_RowOffset = otherObj._RowOffset;
 			_Water = otherObj._Water;
 			_WetSides = otherObj._WetSides;
 			_MaterialType = otherObj._MaterialType;

@@ -694,10 +694,15 @@ namespace Galmevo.CommonDesign
       if (hlr == null)
         throw new ArgumentException("Attempted AssignData from non HoleInitiationRule object");
 
-      // Only the description and the conditions are copied. The other fields keep whatever values
-      // the target already had.
       _Description = hlr._Description;
       _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
+      _Selector = hlr._Selector;
+      _Primer = hlr._Primer;
+      _PrimerCount = hlr._PrimerCount;
+      _InDeckOffset = hlr._InDeckOffset;
+      _DeckOffset = hlr._DeckOffset;
+      _DepthOffset = hlr._DepthOffset;
+      _Position = hlr._Position;
     }
 
     public void Link()

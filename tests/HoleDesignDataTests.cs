@@ -17,6 +17,8 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Equal(6.6, data.MaxBurden, 9);
 			Assert.Equal(5.4, data.MinBurden, 9);
 			Assert.Equal(0.0, data.MinAngle);
+			Assert.Equal(22.0, data.MaxBenchHeight, 9);
+			Assert.Equal(18.0, data.MinBenchHeight, 9);
 			Assert.Equal("New hole, Drill: Not defined", data.ToString());
 			Assert.Equal(21.2, data.Loading.Length, 9);
 			Assert.Equal(HoleLoadingType.Template, data.Loading.LoadingType);
@@ -27,7 +29,7 @@ namespace Galmevo.CommonDesign.Tests
 		{
 			var context = TestContext.NewBlast();
 			context.Resources.Add(new DrillResource { RID = "D115", Diameter = 115 });
-			var data = new HoleDesignData { HoleType = 4, Length = 15, Burden = 4 };
+			var data = new HoleDesignData { HoleType = 4, Length = 15, Burden = 4, BenchHeight = 10 };
 			data.BackfillTolerance = null;
 			data.CollarXYTolerance = 0.3;
 			data.SaveDefaults();
@@ -36,6 +38,8 @@ namespace Galmevo.CommonDesign.Tests
 			loaded.LoadDefaults();
 			Assert.Equal(15.0, loaded.Length);
 			Assert.Equal(4.4, loaded.MaxBurden, 9);
+			Assert.Equal(11.0, loaded.MaxBenchHeight, 9);
+			Assert.Equal(9.0, loaded.MinBenchHeight, 9);
 			Assert.Null(loaded.BackfillTolerance);
 			Assert.Equal(0.3, loaded.CollarXYTolerance);
 
@@ -69,7 +73,9 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Null(read.BackfillTolerance);
 			Assert.Equal(new[] { 4.0, 8.0 }, read.Loading.Decks.ConvertAll(d => d.Length));
 
+			data.RowOffset = 2.5;
 			var clone = (HoleDesignData)data.Clone();
+			Assert.Equal(2.5, clone.RowOffset);
 			clone.Loading.Decks[0].Length = 1;
 			Assert.Equal(4.0, data.Loading.Decks[0].Length);
 			Assert.Equal("Production", clone.Name);

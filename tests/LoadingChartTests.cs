@@ -57,6 +57,13 @@ namespace Galmevo.CommonDesign.Tests
 
 		private static bool IsDark(Color pixel) => pixel.GetBrightness() < 0.5f;
 
+		/// <summary>The pure red pixels (warnings and cord tracing) in the area.</summary>
+		private static int Red(Bitmap image, Rectangle area)
+		{
+			area.Intersect(new Rectangle(Point.Empty, image.Size));
+			return Enumerable.Range(area.Left, area.Width).Sum(x => Enumerable.Range(area.Top, area.Height).Count(y => image.GetPixel(x, y) is Color c && c.R > 200 && c.G < 60 && c.B < 60));
+		}
+
 		/// <summary>The dark pixels (lines and text) from column x0 to the right edge.</summary>
 		private static int Dark(Bitmap image, int x0 = 0)
 		{
@@ -87,6 +94,27 @@ namespace Galmevo.CommonDesign.Tests
 			var prefs = new LoadingChartPrefs { Explos = LoadDiaShowPosition.DontShow, InitSys = LoadDiaShowPosition.DontShow, PrintFontSize = 10 };
 			using (Bitmap image = LoadingChart.GetImage(_hole, prefs, 600, 800, new bool[CDDefinitions.MAX_STRATA])) {
 				Assert.Null(Rows(image, _anfoColour));
+			}
+
+			// A potential misfire is flagged at the image's top right.
+			_hole.IsPotentialMisfire = true;
+			using (Bitmap image = LoadingChart.GetImage(_hole, null, 600, 800, new bool[CDDefinitions.MAX_STRATA])) {
+				Assert.True(Red(image, new Rectangle(300, 0, 300, 60)) > 0, "no misfire warning at the top right");
+			}
+
+			// In feet a fixed maximum reads as the same length as the deck's own.
+			Galmevo.Utils.UnitsMgr.IsMetric = false;
+			try {
+				int Limits(double maxLimit)
+				{
+					_hole.Loading.Decks[1].MaxLimit = maxLimit;
+					using (Bitmap image = LoadingChart.GetImage(_hole, null, 600, 800, new bool[CDDefinitions.MAX_STRATA])) {
+						return Dark(image);
+					}
+				}
+				Assert.Equal(Limits(-2), Limits(8));
+			} finally {
+				Galmevo.Utils.UnitsMgr.IsMetric = true;
 			}
 		}
 
@@ -143,12 +171,20 @@ namespace Galmevo.CommonDesign.Tests
 					Assert.Null(Rows(planned, emulsion));
 				}
 				chart.ShowActual = true;
-				int inferredToe;
+				int inferredToe, untraced;
 				using (Bitmap shown = Screen()) {
 					Assert.NotNull(Rows(shown, emulsion));
 					Assert.Null(Rows(shown, _anfoColour));
 					inferredToe = Dark(shown);
+					untraced = Red(shown, new Rectangle(Point.Empty, shown.Size));
 				}
+				// The actual loading's cord tracing marks its upline deck.
+				actual.CordTracing = new RMISSelector { RID = "CORD" };
+				actual.Decks[1].Upline = true;
+				using (Bitmap shown = Screen()) {
+					Assert.True(Red(shown, new Rectangle(Point.Empty, shown.Size)) > untraced, "no cord tracing on the actual loading");
+				}
+				actual.CordTracing = null;
 				// An unmeasured toe reads "*" and the unit, shorter than the measured "12.00m".
 				_hole.MeasuredLength = 12;
 				using (Bitmap shown = Screen()) {

@@ -237,7 +237,11 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Contains("LoadingScheme alternate height doesnt match scheme height 1200", messages);
 
 			scheme.Height = 14;
+			scheme.Horizon = 2;
+			scheme.FirstIntercept = 3;
 			LoadingScheme read = TestXml.RoundTrip(scheme);
+			Assert.Equal(2, read.Horizon);
+			Assert.Equal(3, read.FirstIntercept);
 			Assert.Equal(2, read.Alternates.Count);
 			Assert.All(read.Alternates, a => Assert.Same(read, a.Scheme));
 			Assert.Equal(2.0, read.Alternates[1].MinAbove);

@@ -62,6 +62,11 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Equal("Hard", sections[2]._Name);
 			Assert.Equal(12.0, sections[2]._End, 6);
 
+			// A rule that shares the coal's threshold leaves each section with its threshold's rule.
+			var shared = Strata();
+			shared.StrataDefinitions.Insert(1, new RockStrataDefinition { RockName = "Soft", Value = 2 });
+			Assert.Equal(new[] { null, "Coal", "Hard" }, shared.GetMWDSections(hole, "Hardness").Select(s => s._Name));
+
 			var unknown = Strata().GetMWDSections(hole, "Torque");
 			var only = Assert.Single(unknown);
 			Assert.Null(only._Name);
@@ -88,6 +93,15 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.Equal(2, middle.Count);
 			Assert.Equal(3.03, middle[0].endpos, 9);
 			Assert.Equal(2, middle[1].range);
+
+			// A section keeps to its own rule's minimum: the coal's 0.1, not the hard rock's 1.
+			rules[1].MinLength = 1;
+			var seam = new List<Section> {
+				new Section { startpos = 0, endpos = 3, range = 2 },
+				new Section { startpos = 3, endpos = 3.5, range = 1 },
+				new Section { startpos = 3.5, endpos = 6, range = 2 } };
+			MwdRockStrataDefinition.TrimThinSections(seam, rules);
+			Assert.Equal(3, seam.Count);
 		}
 
 		[Fact]

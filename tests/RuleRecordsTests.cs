@@ -91,7 +91,14 @@ namespace Galmevo.CommonDesign.Tests
 			Assert.True(init.DeleteCondition(1));
 			var readInit = TestXml.RoundTrip(init);
 			Assert.Equal("HoleInitiationRule Bottom 1 conditions", readInit.ToString());
+			var primer = context.AddExplosive("BOOSTER", 1.6);
+			init.Primer = primer;
+			init.DepthOffset = 0.5;
+			init.Position = InitPointPosition.Middle;
 			var cloneInit = (HoleInitiationRule)init.Clone();
+			Assert.Same(primer, cloneInit.Primer);
+			Assert.Equal(0.5, cloneInit.DepthOffset);
+			Assert.Equal(InitPointPosition.Middle, cloneInit.Position);
 			cloneInit.AddCondition(RuleDataValue.RowNumber, RuleCondition.rcLessThan, "2");
 			Assert.Single(init.Conditions);
 		}

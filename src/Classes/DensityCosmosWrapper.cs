@@ -62,10 +62,9 @@ namespace Galmevo.CommonDesign.Classes
             var calculator = new ProductDensityCalculator();
             var deckProduct2 = FromResource(deckProduct);
 
-            // The angle is passed in as received here, with no conversion to degrees, unlike in
-            // AverageDensity.
+            // The angle is converted from radians to degrees, as in AverageDensity.
             var (density, exceedsCritical) = calculator.CalculateDensity(deckProduct2, (decimal)(deck.Loading.Diameter / 1000.0),
-                                                                         (decimal)holeAngle, (decimal)deck.Length);
+                                                                         (decimal)(holeAngle * 180.0 / Math.PI), (decimal)deck.Length);
 
             return exceedsCritical;
         }

@@ -81,7 +81,7 @@ namespace Galmevo.CommonDesign.Classes
         /// </summary>
         public void SetMinHeight(double depth)
         {
-            if (depth > Height)
+            if (depth > Height - 0.1)
                 depth = SchemeAlternative.Round(Height - 0.1, UnitsMgr.IsMetric);
             foreach (var alt in Alternates)
             {
@@ -147,8 +147,8 @@ namespace Galmevo.CommonDesign.Classes
         {
             XmlExtendedReader xr = reader as XmlExtendedReader;
 
-            // The element order here must match the order in WriteXml. MinHeight is read last
-            // because it is written last.
+            // The element order here must match the order in WriteXml. MinHeight, Horizon and
+            // FirstIntercept are read last because they are written last.
             _Height = xr.ReadDouble("Height");
             _SchemeType = (LoadingSchemeType)xr.ReadEnum("SchemeType", typeof(LoadingSchemeType));
             xr.ReadList("Alternates", Alternates);
@@ -157,6 +157,8 @@ namespace Galmevo.CommonDesign.Classes
             foreach (var alt in Alternates)
                 alt.Scheme = this;    // inits parent link
             _MinHeight = xr.ReadDouble("MinHeight");
+            Horizon = xr.ReadInt("Horizon", 0);
+            FirstIntercept = xr.ReadInt("FirstIntercept", 0);
         }
 
         public void WriteXml(XmlWriter writer)
@@ -167,6 +169,8 @@ namespace Galmevo.CommonDesign.Classes
             xr.WriteValue("SchemeType", SchemeType);
             xr.WriteList("Alternates", Alternates);
             xr.WriteValue("MinHeight", _MinHeight);
+            xr.WriteValue("Horizon", Horizon);
+            xr.WriteValue("FirstIntercept", FirstIntercept);
         }
 
         #endregion

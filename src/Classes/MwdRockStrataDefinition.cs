@@ -227,6 +227,8 @@ namespace Galmevo.CommonDesign.Classes
 				}
 			}
 			sectionValues.Sort();
+			// The rule behind each threshold, in threshold order: section n is sectionRules[n-1].
+			List<RockStrataDefinition> sectionRules = sectionValues.Select(v => _StrataDefinitions.First(d => d.Value == v)).ToList();
 
 			// use GetProfileMaxLength() specific to MWD profile source,
 			// otherwise the last section becomes shorter (truncated) than the deck length.		
@@ -259,7 +261,7 @@ namespace Galmevo.CommonDesign.Classes
 			}
 
 			// trim thin sections to honour minimum lengths.
-			TrimThinSections(LIST, _StrataDefinitions);
+			TrimThinSections(LIST, sectionRules);
 
 			var result = new List<MwdSection>();
 			foreach (MwdStrataSection strata in LIST) {
@@ -268,11 +270,11 @@ namespace Galmevo.CommonDesign.Classes
 					_End = strata.endpos,
 				};
 				// A section whose index is 0 or -1 is left with no name, colour or coal flag. An
-				// index of n looks up rule n-1 in the sorted rule list.
+				// index of n looks up the rule of the n-th threshold.
 				if (strata.range > 0) {
-					section._Name = _StrataDefinitions[strata.range - 1].RockName;
-					section._Color = _StrataDefinitions[strata.range - 1].Color;
-					section._IsCoal = _StrataDefinitions[strata.range - 1].IsCoal;
+					section._Name = sectionRules[strata.range - 1].RockName;
+					section._Color = sectionRules[strata.range - 1].Color;
+					section._IsCoal = sectionRules[strata.range - 1].IsCoal;
 				}
 				result.Add(section);
 			}
@@ -302,9 +304,9 @@ namespace Galmevo.CommonDesign.Classes
 				for (int i = 0; i < sorted.Length; i++) {
 					var index = sorted[i];
 					MwdStrataSection section = sections[index]; // ordered by thickness, thinnest first.
-					// The section index is clamped into the rule list so it can be used to look up
-					// MinLength, including for -1.
-					var irange = Math.Max(Math.Min(section.range, strataDefinitions.Count-1), 0);
+					// Section n looks up rule n-1, clamped into the rule list so it can be used to
+					// look up MinLength, including for -1.
+					var irange = Math.Max(Math.Min(section.range - 1, strataDefinitions.Count-1), 0);
 					var MinLength = strataDefinitions[irange].MinLength;
 					if (section.endpos - section.startpos < MinLength && sections.Count > 1) {
 						if (index == 0) {

@@ -790,11 +790,13 @@ namespace Galmevo.CommonDesign.Controls
                     {
                         ch1.Draw(g2, new Rectangle(0, 0, width, height)); //do your thang!
                     }
+                    mf.Dispose();
                 }
-                // The bytes are read after the Graphics is disposed, so the drawing is completed
-                // first.
+                // The bytes are read after the Graphics and the metafile are disposed, so the
+                // drawing is completed first.
                 bytes = ms.ToArray(); //Now copy to a stream we can play with better for the callers purpose....
             }
+            ch1.Dispose();
 
             return bytes; //and done
         }
@@ -1242,7 +1244,7 @@ namespace Galmevo.CommonDesign.Controls
                             }
 
                             // Cord tracing
-                            if (_Loading?.CordTracing != null && deck.Upline)
+                            if (loading.CordTracing != null && deck.Upline)
                             {
                                 gr.DrawLine(redPen2, _HoleLeft + 3, y1, _HoleLeft + 3, y2);
                             }
@@ -1377,10 +1379,7 @@ namespace Galmevo.CommonDesign.Controls
                                             }
                                 }
 
-                                // MaxLimit is not unit-converted here, while the -2 and -3 values
-                                // are, so for plain values the two limits may be in different
-                                // units.
-                                limitMax = deck.MaxLimit;
+                                limitMax = Utils.UnitsMgr.Convert(deck.MaxLimit, Galmevo.Utils.UnitType.Length);
                                 if (deck.MaxLimit == -2)
                                 {
                                     limitMax = Utils.UnitsMgr.Convert(deck.Length, Galmevo.Utils.UnitType.Length);
@@ -1573,7 +1572,7 @@ namespace Galmevo.CommonDesign.Controls
                             {
                                 // A cord not starting at an upline deck is drawn in red up to the
                                 // nearest upline, when one is above zero.
-                                if (_Loading?.CordTracing != null && !_Loading.Decks[pt.DeckInx].Upline)
+                                if (loading.CordTracing != null && !loading.Decks[pt.DeckInx].Upline)
                                 {
                                     var nul = pt.GetNearestUpline();
                                     if (nul > 0)
@@ -1832,9 +1831,8 @@ namespace Galmevo.CommonDesign.Controls
                                 int py2 = GetDepthY(strataBottom);
                                 if (_StrataColors != null)
                                 {
-                                    // A new brush is created for each band and is not disposed
-                                    // here.
-                                    gr.FillRectangle(new SolidBrush(_StrataColors[i]), AskPos, py1, 10, py2 - py1 );
+                                    using (Brush bandBr = new SolidBrush(_StrataColors[i]))
+                                        gr.FillRectangle(bandBr, AskPos, py1, 10, py2 - py1 );
                                 }
                                 else if (i % 2 == 0)
                                     gr.FillRectangle( Brushes.Silver, AskPos, py1, 10, py2 - py1);
@@ -1991,7 +1989,8 @@ namespace Galmevo.CommonDesign.Controls
                         int y2 = GetDepthY(len);
                         if (_StrataColors != null)
                         {
-                            gr.FillRectangle(new SolidBrush(_StrataColors[CDDefinitions.MAX_HORIZONS - 1]), AskPos, y1, 10, y2 - y1);
+                            using (Brush bandBr = new SolidBrush(_StrataColors[CDDefinitions.MAX_HORIZONS - 1]))
+                                gr.FillRectangle(bandBr, AskPos, y1, 10, y2 - y1);
                         }
                         else
                             gr.FillRectangle(Brushes.Silver, AskPos, y1, 10, y2 - y1);
@@ -2016,9 +2015,7 @@ namespace Galmevo.CommonDesign.Controls
                 {
                     Font displayFont = new Font(this.Font, FontStyle.Italic);
                     SizeF fitem = gr.MeasureString(StrResources.stPotentialMisfire, displayFont);
-                    // The misfire warning is placed against the control's Width, not rect, so
-                    // off-screen images use the control size.
-                    gr.DrawString(StrResources.stPotentialMisfire, displayFont, Brushes.Red, Width - fitem.Width - 10, 10);
+                    gr.DrawString(StrResources.stPotentialMisfire, displayFont, Brushes.Red, rect.Right - fitem.Width - 10, 10);
                     displayFont.Dispose();
                 }
             }
