@@ -938,9 +938,8 @@ namespace Galmevo.CommonDesign.Controls
 
                 HoleLoading    loading = GetLoading();
 
-                // Despite its name, ok is true when the loading has no length; most of the drawing
-                // below runs only when ok is false.
-                bool ok = (loading?.Length ?? 0) == 0;
+                // Most of the drawing below runs only for a hole with some length.
+                bool emptyHole = (loading?.Length ?? 0) == 0;
                 // loading is dereferenced here without a null check; OnPaint returns early when
                 // Loading is null, but a caller of Draw must supply a loading.
                 if (loading.Inconsistent)
@@ -949,7 +948,7 @@ namespace Galmevo.CommonDesign.Controls
                     gr.DrawString(StrResources.stInconsistentDecks, drawFont, Brushes.Red, new PointF(rect.Left + (rect.Width - sz1.Width) / 2, rect.Top + (rect.Height - sz1.Height) / 2 - 100));
                 }
 
-                if (!ok)
+                if (!emptyHole)
                 {
                     // Half a bubble width is kept under the toe, plus one text line when the
                     // diameter label is drawn below it.
@@ -1009,7 +1008,7 @@ namespace Galmevo.CommonDesign.Controls
                 }
 
                 //Water
-                if (_ShowWater && !ok)
+                if (_ShowWater && !emptyHole)
                 {
                     double amtWater = 0, wetSides = 0;
                     // Water and wet sides come from the hole when one is attached; otherwise the
@@ -1098,7 +1097,7 @@ namespace Galmevo.CommonDesign.Controls
                     gr.DrawString(diameter, Font, Brushes.Black, new PointF(tempLeft, tempBot));
                 }
 
-                if (_ShowGrade && !ok && loading != null)
+                if (_ShowGrade && !emptyHole && loading != null)
                 {
                     // The grade line is drawn only when its depth falls inside the hole and a
                     // grade elevation exists.
@@ -1150,7 +1149,7 @@ namespace Galmevo.CommonDesign.Controls
                 gr.DrawLine(blackPen, _HoleLeft, _HoleTop, _HoleRight, _HoleTop);
                 gr.DrawLine(blackPen2, _HoleLeft, _HoleTop, _HoleLeft, GetDepthY(loading.Length));
                 gr.DrawLine(blackPen2, _HoleRight, GetDepthY(loading.Length), _HoleRight, _HoleTop);
-                if (!ok)
+                if (!emptyHole)
                 {
                     if (DrawToe)
                     {
@@ -1234,7 +1233,7 @@ namespace Galmevo.CommonDesign.Controls
                             {
                                 HoleLoadingDeck nextdeck = loading.Decks[i + 1];
 
-                                int tempY = Convert.ToInt32((GetDepthY(deck.DeckEnd)));
+                                int tempY = GetDepthY(deck.DeckEnd);
 
                                 //if the next deck is the same explosive, draw a dashed line. Otherwise draw a regular one.
                                 if (deck.Explosive.GetRID() == nextdeck.Explosive.GetRID() && !nextdeck.IsPillow)
@@ -1574,9 +1573,9 @@ namespace Galmevo.CommonDesign.Controls
                                 // nearest upline, when one is above zero.
                                 if (loading.CordTracing != null && !loading.Decks[pt.DeckInx].Upline)
                                 {
-                                    var nul = pt.GetNearestUpline();
-                                    if (nul > 0)
-                                        gr.DrawLine(redPen2, _HoleLeft + 3, GetDepthY(nul), _HoleLeft + 3, y);
+                                    var nearestUpline = pt.GetNearestUpline();
+                                    if (nearestUpline > 0)
+                                        gr.DrawLine(redPen2, _HoleLeft + 3, GetDepthY(nearestUpline), _HoleLeft + 3, y);
                                 }
                             }
 
@@ -1665,7 +1664,7 @@ namespace Galmevo.CommonDesign.Controls
                         int tempLeft;
                         // Zero-length decks are skipped so their depths do not print on top of a
                         // neighbour's.
-                        IEnumerable<HoleLoadingDeck> _decks = loading.Decks.Where(d => d.Length > 0);
+                        IEnumerable<HoleLoadingDeck> decks = loading.Decks.Where(d => d.Length > 0);
                         if (loading.LoadingType == HoleLoadingType.Actual)
                         {
                             using (Font actualFont = new Font(this.Font, FontStyle.Italic))
@@ -1688,7 +1687,7 @@ namespace Galmevo.CommonDesign.Controls
                                 tempLeft = _DepthPosition == LoadDiaShowPosition.ShowOnLeft ? _HoleLeft - 4 - Convert.ToInt32(sz.Width) : _HoleRight + 4;
                                 gr.DrawString(tempStr, drawingFont, Brushes.Black, new PointF(tempLeft, tempBot));
 
-                                foreach (HoleLoadingDeck deck in _decks)
+                                foreach (HoleLoadingDeck deck in decks)
                                 {
                                     if (deck.CosmosLoadedNotMeasured.GetValueOrDefault())
                                     {
@@ -1729,7 +1728,7 @@ namespace Galmevo.CommonDesign.Controls
                         else
                         {
                             //to avoid LoadNotMeasured..
-                            foreach (HoleLoadingDeck deck in _decks)
+                            foreach (HoleLoadingDeck deck in decks)
                             {
                                 string tmp1 = Utils.UnitsMgr.Convert(deck.DeckEnd, Utils.UnitType.Length).ToString(UIEditControlsMgr.UINumberFormat("HOLE_LENGTH"));
                                 tmp1 += Utils.UnitsMgr.UnitStr(Utils.UnitType.Length);
@@ -1755,7 +1754,7 @@ namespace Galmevo.CommonDesign.Controls
                         int tempBot;
                         int tempLeft;
                         string tmp;
-                        if (!ok)
+                        if (!emptyHole)
                         {
                             foreach (HoleLoadingDeck deck in loading.Decks)
                             {
@@ -1796,7 +1795,7 @@ namespace Galmevo.CommonDesign.Controls
                 {
                     double ptop = 0, pbot = 0;
                     int maxStrata = 0;
-                    int AskPos;
+                    int bandLeft;
                     if (_HoleData != null)
                     {
                         //The intercept lines go between two strips of display
@@ -1826,18 +1825,18 @@ namespace Galmevo.CommonDesign.Controls
                                 strataBottom = pbot;
                                 if (strataBottom > len)
                                     strataBottom = len;
-                                AskPos = rect.Left + 2;
+                                bandLeft = rect.Left + 2;
                                 int py1 = GetDepthY(ptop);
                                 int py2 = GetDepthY(strataBottom);
                                 if (_StrataColors != null)
                                 {
                                     using (Brush bandBr = new SolidBrush(_StrataColors[i]))
-                                        gr.FillRectangle(bandBr, AskPos, py1, 10, py2 - py1 );
+                                        gr.FillRectangle(bandBr, bandLeft, py1, 10, py2 - py1 );
                                 }
                                 else if (i % 2 == 0)
-                                    gr.FillRectangle( Brushes.Silver, AskPos, py1, 10, py2 - py1);
+                                    gr.FillRectangle( Brushes.Silver, bandLeft, py1, 10, py2 - py1);
                                 else
-                                    gr.FillRectangle( Brushes.Black, AskPos, py1, 10, py2 - py1);
+                                    gr.FillRectangle( Brushes.Black, bandLeft, py1, 10, py2 - py1);
                             }
                             ptop = pbot;
                         }
@@ -1913,33 +1912,33 @@ namespace Galmevo.CommonDesign.Controls
                     //also draw the main line of the strip
                     if (pbot < len)
                     {
-                        int AskPos1 = rect.Left + 2;
+                        int stripLeft = rect.Left + 2;
                         int py1 = GetDepthY(pbot);
                         int py2 = GetDepthY(len);
                         if (_StrataColors != null)
                         {
-                            gr.FillRectangle(new SolidBrush(_StrataColors[CDDefinitions.MAX_HORIZONS - 1]), AskPos1, py1, 10, py2 - py1);
+                            gr.FillRectangle(new SolidBrush(_StrataColors[CDDefinitions.MAX_HORIZONS - 1]), stripLeft, py1, 10, py2 - py1);
                         }
                         else if (maxStrata % 2 == 0)
-                            gr.FillRectangle(Brushes.Silver, AskPos1, py1, 10, py2 - py1);
+                            gr.FillRectangle(Brushes.Silver, stripLeft, py1, 10, py2 - py1);
                         else
-                            gr.FillRectangle(Brushes.Black, AskPos1, py1, 10, py2 - py1);
+                            gr.FillRectangle(Brushes.Black, stripLeft, py1, 10, py2 - py1);
                     }
 
                     //draw lines every length marker
                     for (double i = 1; i < len; i++)
                     {
-                        int AskPos3;
+                        int tickLeft;
                         // i/10*10 equals i, so this is the rounded whole depth.
                         if (Convert.ToInt32(Math.Round(i / 10.0 * 10.0)) % 10 == 0)
-                            AskPos3 = rect.Left + 2;
+                            tickLeft = rect.Left + 2;
                         else if (Convert.ToInt32(Math.Round(i / 10.0 * 10.0)) % 10 == 5)
-                            AskPos3 = rect.Left + 5;
+                            tickLeft = rect.Left + 5;
                         else
-                            AskPos3 = rect.Left + 8;
-                        int txtHeight1 = rect.Left + 12;
+                            tickLeft = rect.Left + 8;
+                        int tickRight = rect.Left + 12;
                         int py = GetDepthY(i);
-                        gr.DrawLine(Pens.White, AskPos3, py, txtHeight1, py);
+                        gr.DrawLine(Pens.White, tickLeft, py, tickRight, py);
                     }
                 }
                 if (_InterceptPosition == LoadDiaShowPosition.ShowOnRight && _HoleData != null)
@@ -1966,17 +1965,17 @@ namespace Galmevo.CommonDesign.Controls
                             strataBottom = pbot;
                             if (strataBottom > len)
                                 strataBottom = len;
-                            int AskPos = rect.Right - 15;
+                            int bandLeft = rect.Right - 15;
                             int y1 = GetDepthY(ptop);
                             int y2 = GetDepthY(strataBottom);
                             if (_StrataColors != null)
                             {
-                                gr.FillRectangle(new SolidBrush(_StrataColors[i]), AskPos, y1, 10, y2 - y1);
+                                gr.FillRectangle(new SolidBrush(_StrataColors[i]), bandLeft, y1, 10, y2 - y1);
                             }
                             else if (i % 2 == 0)
-                                gr.FillRectangle(Brushes.Silver, AskPos, y1, 10, y2 - y1);
+                                gr.FillRectangle(Brushes.Silver, bandLeft, y1, 10, y2 - y1);
                             else
-                                gr.FillRectangle(Brushes.Black, AskPos, y1, 10, y2 - y1);
+                                gr.FillRectangle(Brushes.Black, bandLeft, y1, 10, y2 - y1);
                         }
                         ptop = pbot;
                     }
@@ -1984,30 +1983,30 @@ namespace Galmevo.CommonDesign.Controls
                     // one band.
                     if (pbot == 0)
                     {
-                        int AskPos = rect.Right - 15;
+                        int bandLeft = rect.Right - 15;
                         int y1 = GetDepthY(0);
                         int y2 = GetDepthY(len);
                         if (_StrataColors != null)
                         {
                             using (Brush bandBr = new SolidBrush(_StrataColors[CDDefinitions.MAX_HORIZONS - 1]))
-                                gr.FillRectangle(bandBr, AskPos, y1, 10, y2 - y1);
+                                gr.FillRectangle(bandBr, bandLeft, y1, 10, y2 - y1);
                         }
                         else
-                            gr.FillRectangle(Brushes.Silver, AskPos, y1, 10, y2 - y1);
+                            gr.FillRectangle(Brushes.Silver, bandLeft, y1, 10, y2 - y1);
                     }
 
                     for (double i = 1; i < len; i++)
                     {
-                        int AskPos = rect.Right - 15;
-                        int txtHeight1;
+                        int tickLeft = rect.Right - 15;
+                        int tickRight;
                         if (Convert.ToInt32(Math.Round(i / 10.0 * 10.0)) % 10 == 0)
-                            txtHeight1 = rect.Right - 5;
+                            tickRight = rect.Right - 5;
                         else if (Convert.ToInt32(Math.Round(i / 10.0 * 10.0)) % 10 == 5)
-                            txtHeight1 = rect.Right - 9;
+                            tickRight = rect.Right - 9;
                         else
-                            txtHeight1 = rect.Right - 12;
+                            tickRight = rect.Right - 12;
                         int y = GetDepthY(i);
-                        gr.DrawLine(Pens.White, AskPos, y, txtHeight1, y);
+                        gr.DrawLine(Pens.White, tickLeft, y, tickRight, y);
                     }
                 }
 
