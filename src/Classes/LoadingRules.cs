@@ -373,16 +373,16 @@ namespace Galmevo.CommonDesign.Classes
                     if (rule.MinTemperature != null && (double)rule.MinTemperature >= hole.Temperature)
                         continue;
 
-                    // A value of 999 in HoleType, MaterialType or WaterState makes that condition
-                    // match any hole.
-                    if (rule.HoleType != 999 && rule.HoleType != hole.HoleType)
+                    // ANY in HoleType, MaterialType or WaterState makes that condition match any
+                    // hole.
+                    if (rule.HoleType != HoleLoadingRule2.ANY && rule.HoleType != hole.HoleType)
                         continue;
 
-                    if (rule.MaterialType != 999 && rule.MaterialType != hole.MaterialType)
+                    if (rule.MaterialType != HoleLoadingRule2.ANY && rule.MaterialType != hole.MaterialType)
                         continue;
 
                     // WaterState 1 needs a wet hole and 0 needs a dry one.
-                    if (rule.WaterState != 999 && ((rule.WaterState == 1 && !hole.IsWet) || (rule.WaterState == 0 && hole.IsWet)))
+                    if (rule.WaterState != HoleLoadingRule2.ANY && ((rule.WaterState == 1 && !hole.IsWet) || (rule.WaterState == 0 && hole.IsWet)))
                         continue;
 
                     // The rule's first intercept must equal the hole's first crossed layer. Its
@@ -510,10 +510,10 @@ namespace Galmevo.CommonDesign.Classes
                 if (rule.MinTemperature != null && (double)rule.MinTemperature >= hole.Temperature)
                     continue;
 
-                if (rule.HoleType != 999 && rule.HoleType != hole.HoleType)
+                if (rule.HoleType != HoleLoadingRule2.ANY && rule.HoleType != hole.HoleType)
                     continue;
 
-                if (rule.MaterialType != 999 && rule.MaterialType != hole.MaterialType)
+                if (rule.MaterialType != HoleLoadingRule2.ANY && rule.MaterialType != hole.MaterialType)
                     continue;
 
                 double wetSides = hole.WetSides ?? 0.0;
@@ -523,7 +523,7 @@ namespace Galmevo.CommonDesign.Classes
                 // WaterState 1 and the hole is dry. WaterState 0, the hole is wet, and the water
                 // amount is above the tolerance. WaterState 1 with wet-side loading enabled, where
                 // the wet sides exceed the tolerance but the water amount does not.
-                if (rule.WaterState != 999)
+                if (rule.WaterState != HoleLoadingRule2.ANY)
                 {
                     if (!(rule.WaterState == 1 && !hole.IsWet))
                     {

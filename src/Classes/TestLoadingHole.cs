@@ -136,9 +136,9 @@ namespace Galmevo.CommonDesign.Classes
 				case 5:
 					return 15.0;
 
-				// Any other intercept number gives 1000.0.
+				// Any other intercept number gives no intercept.
 				default:
-					return 1000.0;
+					return BaseHole.NO_INTERCEPT;
 			}
 		}
 

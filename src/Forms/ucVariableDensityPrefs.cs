@@ -51,15 +51,14 @@ namespace Galmevo.CommonDesign.Forms
         {
             if (_Settings == null)
             {
-                checkEnableVariableDensityProducts.Checked = PreferenceMgr.UserData.asBool("VariableDensity/EnableVariableDensity", false);
-                // Pressure is never unit-converted. The default 101325 Pa is one standard
-                // atmosphere.
-                spinAtmosPressure.Value = Convert.ToDecimal(PreferenceMgr.UserData.asDouble("VariableDensity/AtmosPressure", 101325.0));
-                spinEmulsionTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/EmulsionTemp", 40.0), UnitType.eTemperature));
-                spinFinalTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/FinalTemp", 20.0), UnitType.eTemperature));
+                checkEnableVariableDensityProducts.Checked = PreferenceMgr.UserData.asBool("VariableDensity/EnableVariableDensity", VariableDensitySettings.DEF_EnableVariableDensity);
+                // Pressure is never unit-converted.
+                spinAtmosPressure.Value = Convert.ToDecimal(PreferenceMgr.UserData.asDouble("VariableDensity/AtmosPressure", VariableDensitySettings.DEF_ATMOS_PRESSURE));
+                spinEmulsionTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/EmulsionTemp", VariableDensitySettings.DEF_EMULSION_TEMP), UnitType.eTemperature));
+                spinFinalTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/FinalTemp", VariableDensitySettings.DEF_FINAL_TEMP), UnitType.eTemperature));
                 // The combo index is the enum value: 0 is "Charge weight" and 1 is "Charge
                 // length". Reordering the designer items would change what is stored.
-                comboLoadingRulesUse.SelectedIndex = PreferenceMgr.UserData.asInteger("VariableDensity/LoadingRulesUse", 0);
+                comboLoadingRulesUse.SelectedIndex = PreferenceMgr.UserData.asInteger("VariableDensity/LoadingRulesUse", (int)VariableDensitySettings.DEF_LOADING_RULES_USE);
                 return;
             }
 
@@ -147,11 +146,11 @@ namespace Galmevo.CommonDesign.Forms
         /// </summary>
         public void CopyFromProgramSettings()
         {
-            checkEnableVariableDensityProducts.Checked = PreferenceMgr.UserData.asBool("VariableDensity/EnableVariableDensity", false);
-            spinAtmosPressure.Value = Convert.ToDecimal(PreferenceMgr.UserData.asDouble("VariableDensity/AtmosPressure", 101325.0));
-            spinEmulsionTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/EmulsionTemp", 40.0), UnitType.eTemperature));
-            spinFinalTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/FinalTemp", 20.0), UnitType.eTemperature));
-            comboLoadingRulesUse.SelectedIndex = PreferenceMgr.UserData.asInteger("VariableDensity/LoadingRulesUse", 0);
+            checkEnableVariableDensityProducts.Checked = PreferenceMgr.UserData.asBool("VariableDensity/EnableVariableDensity", VariableDensitySettings.DEF_EnableVariableDensity);
+            spinAtmosPressure.Value = Convert.ToDecimal(PreferenceMgr.UserData.asDouble("VariableDensity/AtmosPressure", VariableDensitySettings.DEF_ATMOS_PRESSURE));
+            spinEmulsionTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/EmulsionTemp", VariableDensitySettings.DEF_EMULSION_TEMP), UnitType.eTemperature));
+            spinFinalTemp.Value = Convert.ToDecimal(UnitsMgr.Convert(PreferenceMgr.UserData.asDouble("VariableDensity/FinalTemp", VariableDensitySettings.DEF_FINAL_TEMP), UnitType.eTemperature));
+            comboLoadingRulesUse.SelectedIndex = PreferenceMgr.UserData.asInteger("VariableDensity/LoadingRulesUse", (int)VariableDensitySettings.DEF_LOADING_RULES_USE);
         }
 
         public int GetNumTranslationViews()
