@@ -77,8 +77,6 @@ namespace Galmevo.CommonDesign
 			_MaintainTrack = true;
 			_Staggered = true;
 
-			_DrillFromBench = false;
-
 			_DrillDiameter = 0.0;
 			_DrillSurface = 1;
 			// A stored non-zero diameter wins. Otherwise the diameter comes from the stored drill
@@ -94,14 +92,11 @@ namespace Galmevo.CommonDesign
 					_DrillDiameter = drill.Diameter;
 			}
 			_DrillMethod = DrillingMethodType.DrillToLength;
-			// This overrides the false assigned earlier in the constructor, so new objects drill
-			// from the bench.
 			_DrillFromBench = true;
 
 			_Loading = null;
 			_LoadingFactor = 1.0;
 			_Backfill = 0;
-			_Loading = null;
 
 			_IsWet = false;
 
@@ -1619,7 +1614,6 @@ namespace Galmevo.CommonDesign
 
 			_DrillDiameter = otherObj._DrillDiameter;
 			_DrillMethod = otherObj._DrillMethod;
-			_DrillFromBench = otherObj._DrillFromBench;
 			// The loading is copied into this object's own instance rather than shared, so undo
 			// snapshots and clones do not change each other's loading. A null source clears it.
 			if (otherObj._Loading == null)

@@ -347,7 +347,7 @@ namespace Galmevo.CommonDesign
       // The loading is copied into this rule's own instance, not shared. The conditions are
       // deep-cloned, so edits to the copy do not reach the source.
       _Loading.AssignData(hlr._Loading);
-      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
+      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions);
     }
 
     public void Link()
@@ -514,7 +514,7 @@ namespace Galmevo.CommonDesign
       _Explosive = hlr._Explosive;
       _Extension = hlr._Extension;
       _Threshold = hlr._Threshold;
-      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
+      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions);
     }
 
     public void Link()
@@ -695,7 +695,7 @@ namespace Galmevo.CommonDesign
         throw new ArgumentException("Attempted AssignData from non HoleInitiationRule object");
 
       _Description = hlr._Description;
-      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions); ;
+      _Conditions = CalnozaUtils.DeepCloneList<HoleLoadingRuleTest>(hlr._Conditions);
       _Selector = hlr._Selector;
       _Primer = hlr._Primer;
       _PrimerCount = hlr._PrimerCount;
@@ -810,7 +810,7 @@ namespace Galmevo.CommonDesign
             break;
           case RuleDataValue.HoleType:
             if (BlastContext.Context != null 
-              && BlastContext.Context.SPDesignData != null && BlastContext.Context.SPDesignData != null)
+              && BlastContext.Context.SPDesignData != null)
             {
               // The hole type index is read from _Value, with the same zero-based lookup and the
               // same one-based fallback as material type.

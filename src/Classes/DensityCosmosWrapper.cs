@@ -75,7 +75,7 @@ namespace Galmevo.CommonDesign.Classes
         /// </summary>
         private static DeckProduct FromResource(ExplResource expl)
         {
-            DeckProduct product = new DeckProduct
+            return new DeckProduct
             {
                 Density = (decimal)expl.Density,
                 DensityMode = DensityMode.VariableDensityProducts,
@@ -92,20 +92,16 @@ namespace Galmevo.CommonDesign.Classes
                     CriticalDensities = expl.CalculatedDensityData.CriticalDensities.Select(x => FromCalculatedDensityData(x)).ToList()
                 }
             };
-
-            return product;
         }
 
         private static Cosmos.HoleLogic.Abstractions.CriticalDensity FromCalculatedDensityData(Galmevo.RMLibrary.CriticalDensity dens)
         {
-            Cosmos.HoleLogic.Abstractions.CriticalDensity critDens = new Cosmos.HoleLogic.Abstractions.CriticalDensity
+            return new Cosmos.HoleLogic.Abstractions.CriticalDensity
             {
                 MinDiameter = (decimal)dens.MinDiameter,
                 MaxDiameter = (decimal)dens.MaxDiameter,
                 Density = (decimal)dens.Density
             };
-
-            return critDens;
         }
     }
 }

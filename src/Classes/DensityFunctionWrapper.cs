@@ -66,13 +66,13 @@ namespace Galmevo.CommonDesign.Classes
                 return false;
             }
 
-            averageDensity = result?.averageDensity / 1000 ?? 0;
-            ungassedCharge = result?.ungassedCharge ?? 0;
-            chargeWeight = result?.finalChargeMass ?? 0;
-            expansionFactor = result?.expansionFactor ?? 0;
-            exceedsCritical = result?.exceedsCritical ?? false;
+            averageDensity = result.averageDensity / 1000;
+            ungassedCharge = result.ungassedCharge;
+            chargeWeight = result.finalChargeMass;
+            expansionFactor = result.expansionFactor;
+            exceedsCritical = result.exceedsCritical;
 
-            return result != null;
+            return true;
         }
 
         public enum VariableDensityCalcResult
@@ -153,7 +153,7 @@ namespace Galmevo.CommonDesign.Classes
             HoleLoadingDeck deck = hole.Loading.Decks[hole.Loading.Decks.Count - 1];
             ExplResource deckProduct = deck.Explosive;
 
-            Hole hole2 = new Hole()
+            return new Hole()
             {
                 Angle = hole.Angle,
                 AtmosPrsr = AtmosPress,
@@ -168,8 +168,6 @@ namespace Galmevo.CommonDesign.Classes
                 SegmentCount = SegmentCount,
                 YieldStress = deckProduct.CalculatedDensityData.YieldStress
             };
-
-            return hole2;
         }
 
         /// <summary>
@@ -180,7 +178,7 @@ namespace Galmevo.CommonDesign.Classes
         {
             ExplResource deckProduct = deck.Explosive;
 
-            Hole hole2 = new Hole()
+            return new Hole()
             {
                 Angle = holeAngle,
                 AtmosPrsr = AtmosPress,
@@ -195,8 +193,6 @@ namespace Galmevo.CommonDesign.Classes
                 SegmentCount = SegmentCount,
                 YieldStress = deckProduct.CalculatedDensityData.YieldStress
             };
-
-            return hole2;
         }
     }
 

@@ -157,10 +157,8 @@ namespace Galmevo.CommonDesign.Classes
                 // IOExceptionCheck instead of reaching the caller.
                 using (Stream fs = new FileStream(fileName, FileMode.Create))
                 {
-                    {
-                        SaveToStream(fs, mgr);
-                        fs.Close();
-                    }
+                    SaveToStream(fs, mgr);
+                    fs.Close();
                 }
             }
             catch (Exception e)
@@ -175,10 +173,8 @@ namespace Galmevo.CommonDesign.Classes
             {
                 using (Stream fs = new FileStream(fileName, FileMode.Open))
                 {
-                    {
-                        LoadFromStream(fs, mgr);
-                        fs.Close();
-                    }
+                    LoadFromStream(fs, mgr);
+                    fs.Close();
                 }
             }
             catch (Exception e)
@@ -550,11 +546,10 @@ namespace Galmevo.CommonDesign.Classes
                     {
                         //Check if wetsides is g.t. somewhere
                         //Edit loading to apply rule within wet side distances
-                        double x = hole.WetSides ?? 0.0;
                         // x is the depth where the wet-side zone begins, pulled upward by the dry
                         // buffer. For example, a 12 m loading with 3 m wet sides and a 0.5 m
                         // buffer gives x = 8.5.
-                        x = loading.Length - x - rule.DryBufferDistance;//Wetside distance from the surface
+                        double x = loading.Length - wetSides - rule.DryBufferDistance;//Wetside distance from the surface
                         if (x < loading.Length)
                         {
                             // Walks upward from the bottom deck and never changes deck 0.

@@ -70,8 +70,8 @@ namespace Galmevo.CommonDesign.Classes
 		{
 			// The preference key is the node name and the field name joined by "/", for example
 			// "LoadingChartVisualisation/ColourSource".
-			_ColourSource  = (ColourSourceType)Calnoza.WinForms.AppUtils.UserData.asEnum(PREF_NODENAME + "/" + PREF_ColourSource, typeof(ColourSourceType), (Enum)DEF_ColourSource);
-			_EnableCustomColours  = Calnoza.WinForms.AppUtils.UserData.asBool(PREF_NODENAME + "/" + PREF_EnableCustomColours, DEF_EnableCustomColours); ;
+			_ColourSource  = (ColourSourceType)Calnoza.WinForms.AppUtils.UserData.asEnum(PREF_NODENAME + "/" + PREF_ColourSource, typeof(ColourSourceType), DEF_ColourSource);
+			_EnableCustomColours  = Calnoza.WinForms.AppUtils.UserData.asBool(PREF_NODENAME + "/" + PREF_EnableCustomColours, DEF_EnableCustomColours);
 		}
 
 		#region IXmlSerializable Members

@@ -129,7 +129,7 @@ namespace Galmevo.CommonDesign.Forms
             {
                 // Records whose RID no longer resolves to an explosive resource keep their current
                 // colour.
-                if ((BlastContext.Context.Resources.GetResource(rec.RID) as ExplResource) is ExplResource explRec)
+                if (BlastContext.Context.Resources.GetResource(rec.RID) is ExplResource explRec)
                 {
                     Color color = LoadingColourLookup.GetDefaultShotplusColor(explRec, out bool foundShotplus);
                     if (!foundShotplus)
@@ -158,7 +158,7 @@ namespace Galmevo.CommonDesign.Forms
                 // are kept.
                 if (_CustomColours.Any(x => x.RID == item.XRID) == false)
                 {
-                    if ((BlastContext.Context.Resources.GetResource(item.XRID) as ExplResource) is ExplResource explRec)
+                    if (BlastContext.Context.Resources.GetResource(item.XRID) is ExplResource explRec)
                     {
                         // The Shotplus default takes precedence; the general explosive colour is
                         // used only when no Shotplus colour is found.
