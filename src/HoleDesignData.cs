@@ -1395,8 +1395,8 @@ namespace Galmevo.CommonDesign
 
 			// The legacy path has no null tolerances. Backfill is switched off only through the
 			// old UseBackfill flag, which maps false to a null BackfillTolerance.
-			var newTollerances = myReader.ReadBool("NewTolerances", false);
-			if (newTollerances)
+			var newTolerances = myReader.ReadBool("NewTolerances", false);
+			if (newTolerances)
 			{
 				_CollarXYTolerance = myReader.ReadNullableDouble("CollarXYTolerance");
 				_OverdrillTolerance = myReader.ReadNullableDouble("OverdrillTolerance");

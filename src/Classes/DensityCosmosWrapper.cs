@@ -33,11 +33,11 @@ namespace Galmevo.CommonDesign.Classes
             }
 
             var calculator = new ProductDensityCalculator();
-            var deckProduct2 = FromResource(deckProduct);
+            var cosmosProduct = FromResource(deckProduct);
 
             // Diameter is converted from mm to m (for example 115 mm gives 0.115), and the angle
             // from radians to degrees.
-            var (density, exceedsCritical) = calculator.CalculateDensity(deckProduct2, (decimal)(deck.Loading.Diameter / 1000.0),
+            var (density, exceedsCritical) = calculator.CalculateDensity(cosmosProduct, (decimal)(deck.Loading.Diameter / 1000.0),
                                                                          (decimal)(holeAngle * 180.0 / Math.PI), (decimal)deck.Length);
 
             // On the variable path no ungassed density is reported; callers get 0.
@@ -60,10 +60,10 @@ namespace Galmevo.CommonDesign.Classes
             }
 
             var calculator = new ProductDensityCalculator();
-            var deckProduct2 = FromResource(deckProduct);
+            var cosmosProduct = FromResource(deckProduct);
 
             // The angle is converted from radians to degrees, as in AverageDensity.
-            var (density, exceedsCritical) = calculator.CalculateDensity(deckProduct2, (decimal)(deck.Loading.Diameter / 1000.0),
+            var (density, exceedsCritical) = calculator.CalculateDensity(cosmosProduct, (decimal)(deck.Loading.Diameter / 1000.0),
                                                                          (decimal)(holeAngle * 180.0 / Math.PI), (decimal)deck.Length);
 
             return exceedsCritical;

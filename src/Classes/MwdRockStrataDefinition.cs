@@ -119,12 +119,12 @@ namespace Galmevo.CommonDesign.Classes
 
 		private Color GetSectionColour(double value) 
 		{   
-			foreach (var var in _StrataDefinitions) {
+			foreach (var definition in _StrataDefinitions) {
 				// The first rule that matches wins, so the list order matters.
-				if (var.Condition == RuleCondition.rcLessThan && value <= var.Value) {
-					return var.Color;
-				} else if (var.Condition == RuleCondition.rcGreaterThan && value > var.Value) {
-					return var.Color;
+				if (definition.Condition == RuleCondition.rcLessThan && value <= definition.Value) {
+					return definition.Color;
+				} else if (definition.Condition == RuleCondition.rcGreaterThan && value > definition.Value) {
+					return definition.Color;
 				}
 			}
 			return Color.Empty;
@@ -132,11 +132,11 @@ namespace Galmevo.CommonDesign.Classes
 
 		private bool GetSectionIsCoal(double value) 
 		{
-			foreach (var var in _StrataDefinitions) {
-				if (var.Condition == RuleCondition.rcLessThan && value <= var.Value) {
-					return var.IsCoal;
-				} else if (var.Condition == RuleCondition.rcGreaterThan && value > var.Value) {
-					return var.IsCoal;
+			foreach (var definition in _StrataDefinitions) {
+				if (definition.Condition == RuleCondition.rcLessThan && value <= definition.Value) {
+					return definition.IsCoal;
+				} else if (definition.Condition == RuleCondition.rcGreaterThan && value > definition.Value) {
+					return definition.IsCoal;
 				}
 			}
 			return false;
@@ -144,11 +144,11 @@ namespace Galmevo.CommonDesign.Classes
 
 		private string GetSectionName(double value) 
 		{
-			foreach (var var in _StrataDefinitions) {
-				if (var.Condition == RuleCondition.rcLessThan && value <= var.Value) {
-					return var.RockName;
-				} else if (var.Condition == RuleCondition.rcGreaterThan && value > var.Value) {
-					return var.RockName;
+			foreach (var definition in _StrataDefinitions) {
+				if (definition.Condition == RuleCondition.rcLessThan && value <= definition.Value) {
+					return definition.RockName;
+				} else if (definition.Condition == RuleCondition.rcGreaterThan && value > definition.Value) {
+					return definition.RockName;
 				}
 			}
 			return null;
@@ -239,7 +239,7 @@ namespace Galmevo.CommonDesign.Classes
 				endpos = maximumDepth,
 				range = GetSection(sectionValues, GetProfileValue(dataSource, sourceName, depth))
 			};
-			var LIST = new List<MwdStrataSection> { 
+			var sections = new List<MwdStrataSection> { 
 				section1 
 			};
 
@@ -255,16 +255,16 @@ namespace Galmevo.CommonDesign.Classes
 					// the current depth.
 					section1.endpos = depth;
 					section1 = section2;
-					LIST.Add(section2);
+					sections.Add(section2);
 				}
 				depth += step;
 			}
 
 			// trim thin sections to honour minimum lengths.
-			TrimThinSections(LIST, sectionRules);
+			TrimThinSections(sections, sectionRules);
 
 			var result = new List<MwdSection>();
-			foreach (MwdStrataSection strata in LIST) {
+			foreach (MwdStrataSection strata in sections) {
 				MwdSection section = new MwdSection() {
 					_Start = strata.startpos,
 					_End = strata.endpos,
@@ -307,8 +307,8 @@ namespace Galmevo.CommonDesign.Classes
 					// Section n looks up rule n-1, clamped into the rule list so it can be used to
 					// look up MinLength, including for -1.
 					var irange = Math.Max(Math.Min(section.range - 1, strataDefinitions.Count-1), 0);
-					var MinLength = strataDefinitions[irange].MinLength;
-					if (section.endpos - section.startpos < MinLength && sections.Count > 1) {
+					var minLength = strataDefinitions[irange].MinLength;
+					if (section.endpos - section.startpos < minLength && sections.Count > 1) {
 						if (index == 0) {
 							// top thin section merged with next section
 							sections[index].range = sections[index + 1].range;
@@ -328,7 +328,7 @@ namespace Galmevo.CommonDesign.Classes
 							});
 							sections[index].endpos = midposition;
 						}
-						MergeSimilarSections();  // because thatr range on either side of this one may have been merged.
+						MergeSimilarSections();  // because the range on either side of this one may have been merged.
 						continueMerging = true;
 						// The list has changed, so the sorted indices are stale and the pass
 						// starts again.

@@ -39,7 +39,7 @@ namespace Galmevo.CommonDesign.Forms
                 // Linear charge weight from diameter and density: pi*d^2*rho/4000. For example,
                 // d=100 and rho=1.2 gives about 9.42 before unit conversion; a zero diameter or
                 // density gives zero.
-                dlg._LinearWieght =
+                dlg._LinearWeight =
                     UnitsMgr.Convert(Math.PI * Math.Pow(diameter, 2) * density / 4000,
                     UnitType.KgPerMetre);
 
@@ -105,7 +105,7 @@ namespace Galmevo.CommonDesign.Forms
         private double _Length;
         private double _MinLen;
         private double _MaxLen;
-        private double _LinearWieght;
+        private double _LinearWeight;
         /// <summary>
         /// True until the Shown handler has loaded the controls, so events raised while the initial
         /// values are set neither sync the fields nor mark the dialog as changed.
@@ -158,8 +158,8 @@ namespace Galmevo.CommonDesign.Forms
                 return;
             }
             _updating = true;
-            editMaxWeight.Value = Convert.ToDecimal((double)editMaxLen.Value * _LinearWieght);
-            editMinWeight.Value = Convert.ToDecimal((double)editMinLen.Value * _LinearWieght);
+            editMaxWeight.Value = Convert.ToDecimal((double)editMaxLen.Value * _LinearWeight);
+            editMinWeight.Value = Convert.ToDecimal((double)editMinLen.Value * _LinearWeight);
             _updating = false;
             _Changed = true;
         }
@@ -173,15 +173,15 @@ namespace Galmevo.CommonDesign.Forms
             _updating = true;
             // With a zero linear weight a division would be meaningless, so the weights are
             // cleared and the lengths are left unchanged.
-            if (_LinearWieght == 0)
+            if (_LinearWeight == 0)
             {
                 editMaxWeight.Value = decimal.Zero;
                 editMinWeight.Value = decimal.Zero;
             }
             else
             {
-                editMaxLen.Value = Convert.ToDecimal((double)editMaxWeight.Value / _LinearWieght);
-                editMinLen.Value = Convert.ToDecimal((double)editMinWeight.Value / _LinearWieght);
+                editMaxLen.Value = Convert.ToDecimal((double)editMaxWeight.Value / _LinearWeight);
+                editMinLen.Value = Convert.ToDecimal((double)editMinWeight.Value / _LinearWeight);
             }
             _updating = false;
             _Changed = true;

@@ -197,7 +197,7 @@ namespace Galmevo.CommonDesign.Forms
             this.Controls.Add(this.checkEnableCustomColours);
             this.Controls.Add(this.labelHeading);
             this.Name = "ucLoadingVisualisationPrefs";
-            this.Load += new System.EventHandler(this.ucLoadingChartPrefs_Load);
+            this.Load += new System.EventHandler(this.ucLoadingVisualisationPrefs_Load);
             ((System.ComponentModel.ISupportInitialize)(this.checkEnableCustomColours.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.rgColourSource.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gridColours)).EndInit();

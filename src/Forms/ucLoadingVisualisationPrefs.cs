@@ -34,7 +34,7 @@ namespace Galmevo.CommonDesign.Forms
 
         #region Private Methods
 
-        private void ucLoadingChartPrefs_Load(object sender, EventArgs e)
+        private void ucLoadingVisualisationPrefs_Load(object sender, EventArgs e)
         {
             // A null _Settings means the page edits user defaults rather than one blast's
             // defaults.
