@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-using Adapa.Utils.IO;
+using Calnoza.Utils.IO;
 using Galmevo.Utils.UndoManager;
 
 namespace Galmevo.CommonDesign
