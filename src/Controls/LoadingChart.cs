@@ -583,21 +583,21 @@ namespace Galmevo.CommonDesign.Controls
         {
             // Assumes the source is a LoadingChart; any other ILoadingChart causes a null
             // dereference.
-            LoadingChart sch = chart as LoadingChart;
+            LoadingChart source = chart as LoadingChart;
             // A copied chart is always drawn with print sizes.
             Printing = true;
-            _Loading = sch._Loading;
-            _HoleData = sch._HoleData;
-            ShowActual = sch.ShowActual;
-            ShowDiameter = sch.ShowDiameter;
-            ShowExpl = sch.ShowExpl;
-            ShowGrade = sch.ShowGrade;
-            ShowHoleID = sch.ShowHoleID;
-            ShowIS = sch.ShowIS;
-            ShowWater = sch.ShowWater;
-            ShowInferredValues = sch.ShowInferredValues;
-            ExplDataPosition = sch.ExplDataPosition;
-            ISDataPosition = sch.ISDataPosition;
+            _Loading = source._Loading;
+            _HoleData = source._HoleData;
+            ShowActual = source.ShowActual;
+            ShowDiameter = source.ShowDiameter;
+            ShowExpl = source.ShowExpl;
+            ShowGrade = source.ShowGrade;
+            ShowHoleID = source.ShowHoleID;
+            ShowIS = source.ShowIS;
+            ShowWater = source.ShowWater;
+            ShowInferredValues = source.ShowInferredValues;
+            ExplDataPosition = source.ExplDataPosition;
+            ISDataPosition = source.ISDataPosition;
         }
 
         int GetDepthY(double depth)
@@ -659,32 +659,32 @@ namespace Galmevo.CommonDesign.Controls
             Bitmap bmp = new Bitmap(width, height);
             using( Graphics graphics = Graphics.FromImage(bmp))
             {
-                LoadingChart ch1 = new LoadingChart();
-                ch1.BackColor = Color.White;
+                LoadingChart chart = new LoadingChart();
+                chart.BackColor = Color.White;
 
-                ch1.Loading = loading;
-                ch1.ShowInferredValues = ucLoadingChartPrefs.ShowInferredValues;
-                ch1.ShowActual = ucLoadingChartPrefs.ShowActual;
-                ch1.ShowDiameter = ucLoadingChartPrefs.ShowDiameter;
-                ch1.ShowGrade = ucLoadingChartPrefs.ShowGrade;
-                ch1.ShowHoleID = ucLoadingChartPrefs.ShowHoleId;
-                ch1.ShowPF = ucLoadingChartPrefs.ShowPowderFactor;
-                ch1.ShowWater = ucLoadingChartPrefs.ShowWater;
+                chart.Loading = loading;
+                chart.ShowInferredValues = ucLoadingChartPrefs.ShowInferredValues;
+                chart.ShowActual = ucLoadingChartPrefs.ShowActual;
+                chart.ShowDiameter = ucLoadingChartPrefs.ShowDiameter;
+                chart.ShowGrade = ucLoadingChartPrefs.ShowGrade;
+                chart.ShowHoleID = ucLoadingChartPrefs.ShowHoleId;
+                chart.ShowPF = ucLoadingChartPrefs.ShowPowderFactor;
+                chart.ShowWater = ucLoadingChartPrefs.ShowWater;
                 // Fields are set directly, so the Show flags are set afterward to match the
                 // positions.
-                ch1._ISDataPosition = ucLoadingChartPrefs.ISDataPosition;
-                ch1._ExplDataPosition = ucLoadingChartPrefs.ExplDataPosition;
-                ch1._InterceptPosition = ucLoadingChartPrefs.InterceptsPosition;
-                ch1._RLPosition = ucLoadingChartPrefs.RelLevelPosition;
+                chart._ISDataPosition = ucLoadingChartPrefs.ISDataPosition;
+                chart._ExplDataPosition = ucLoadingChartPrefs.ExplDataPosition;
+                chart._InterceptPosition = ucLoadingChartPrefs.InterceptsPosition;
+                chart._RLPosition = ucLoadingChartPrefs.RelLevelPosition;
 
-                ch1.ShowExpl = ch1._ExplDataPosition != LoadDiaShowPosition.DontShow;
-                ch1.ShowIS = ch1._ISDataPosition != LoadDiaShowPosition.DontShow;
+                chart.ShowExpl = chart._ExplDataPosition != LoadDiaShowPosition.DontShow;
+                chart.ShowIS = chart._ISDataPosition != LoadDiaShowPosition.DontShow;
 
                 //Print options
-                ch1.Reporting = true;
-                ch1.Font = new Font(ch1.Font.FontFamily, ucLoadingChartPrefs.PrintFontSize);
+                chart.Reporting = true;
+                chart.Font = new Font(chart.Font.FontFamily, ucLoadingChartPrefs.PrintFontSize);
 
-                ch1.Draw(graphics, new Rectangle(0, 0, bmp.Width, bmp.Height));
+                chart.Draw(graphics, new Rectangle(0, 0, bmp.Width, bmp.Height));
             }
 
             return bmp;
@@ -700,40 +700,40 @@ namespace Galmevo.CommonDesign.Controls
             Bitmap bmp = new Bitmap(width, height);
             using( Graphics graphics = Graphics.FromImage(bmp))
             {
-                LoadingChart ch1 = new LoadingChart();
-                ch1.StrataColors = BlastContext.Context.SPDefaultValues.HorizonDefinedColours.Colors;
+                LoadingChart chart = new LoadingChart();
+                chart.StrataColors = BlastContext.Context.SPDefaultValues.HorizonDefinedColours.Colors;
                 // cosmosIntercepts must not be null; each stratum index read later must exist in
                 // it.
-                ch1.StrataStar = cosmosIntercepts.ToList();
-                ch1.BackColor = Color.White;
-                ch1.Loading = loading;
-                ch1.ShowActual = false; 
+                chart.StrataStar = cosmosIntercepts.ToList();
+                chart.BackColor = Color.White;
+                chart.Loading = loading;
+                chart.ShowActual = false; 
 
                 if (chartPrefs == null)
                 {
-                    ch1.ShowInferredValues = false;
-                    ch1.ShowDiameter = true;
-                    ch1.ShowExpl = true;
-                    ch1.ShowGrade = true;
-                    ch1.ShowHoleID = true;
-                    ch1.ShowIS = true;
-                    ch1.ShowPF = true;
-                    ch1.ShowWater = true;
-                    ch1._ISDataPosition = LoadDiaShowPosition.ShowOnLeft;
-                    ch1._ExplDataPosition = LoadDiaShowPosition.ShowOnRight;
-                    ch1._InterceptPosition = LoadDiaShowPosition.ShowOnLeft;
-                    ch1._RLPosition = LoadDiaShowPosition.DontShow;
-                    ch1.Font = new Font(ch1.Font.FontFamily, 20);
+                    chart.ShowInferredValues = false;
+                    chart.ShowDiameter = true;
+                    chart.ShowExpl = true;
+                    chart.ShowGrade = true;
+                    chart.ShowHoleID = true;
+                    chart.ShowIS = true;
+                    chart.ShowPF = true;
+                    chart.ShowWater = true;
+                    chart._ISDataPosition = LoadDiaShowPosition.ShowOnLeft;
+                    chart._ExplDataPosition = LoadDiaShowPosition.ShowOnRight;
+                    chart._InterceptPosition = LoadDiaShowPosition.ShowOnLeft;
+                    chart._RLPosition = LoadDiaShowPosition.DontShow;
+                    chart.Font = new Font(chart.Font.FontFamily, 20);
                 }
                 else
                 {
-                    ch1.SetOptions(chartPrefs);
-                    ch1.Font = new Font(ch1.Font.FontFamily, chartPrefs.PrintFontSize);
+                    chart.SetOptions(chartPrefs);
+                    chart.Font = new Font(chart.Font.FontFamily, chartPrefs.PrintFontSize);
                 }
 
                 //Print options
-                ch1.Reporting = true;
-                ch1.Draw(graphics, new Rectangle(0, 0, bmp.Width, bmp.Height));
+                chart.Reporting = true;
+                chart.Draw(graphics, new Rectangle(0, 0, bmp.Width, bmp.Height));
             }
             return bmp;
         }
@@ -756,39 +756,39 @@ namespace Galmevo.CommonDesign.Controls
 
         public static byte[] GetMetafileArray(IHoleLoading loading, LoadingChartPrefs chartPrefs, int width, int height, bool[] cosmosIntercepts)
         {
-            LoadingChart ch1 = new LoadingChart();
-            ch1.StrataColors = BlastContext.Context.SPDefaultValues.HorizonDefinedColours.Colors;
-            ch1.StrataStar = cosmosIntercepts.ToList();
+            LoadingChart chart = new LoadingChart();
+            chart.StrataColors = BlastContext.Context.SPDefaultValues.HorizonDefinedColours.Colors;
+            chart.StrataStar = cosmosIntercepts.ToList();
 
-            ch1.BackColor = Color.White;
-            ch1.Loading = loading;
+            chart.BackColor = Color.White;
+            chart.Loading = loading;
 
             if (chartPrefs == null)
             {
                 //All data gets displayed anyway
-                ch1.Font = new Font(ch1.Font.FontFamily, LoadingChartPrefs.DEF_FONTSIZE);
+                chart.Font = new Font(chart.Font.FontFamily, LoadingChartPrefs.DEF_FONTSIZE);
             }
             else
             {
-                ch1.SetOptions(chartPrefs);
-                ch1.Font = new Font(ch1.Font.FontFamily, chartPrefs.FontSize);
+                chart.SetOptions(chartPrefs);
+                chart.Font = new Font(chart.Font.FontFamily, chartPrefs.FontSize);
             }
             //Print options
-            ch1.Reporting = true;
+            chart.Reporting = true;
 
             // The metafile is written straight into the memory stream, using the control's screen
             // context as the reference device.
             byte[] bytes;
             using (MemoryStream ms = new MemoryStream())
             {  //Our working memory file....
-                using (var cg = ch1.CreateGraphics())
+                using (var cg = chart.CreateGraphics())
                 {  //This is for the Hdc....
-                    var a = cg.GetHdc(); //yes, you could create the enhanced metafile using the HDC
-                    Metafile mf = new Metafile(ms, a); //then pass it as the stream - so you don't have to copy the stream after.
+                    var hdc = cg.GetHdc(); //yes, you could create the enhanced metafile using the HDC
+                    Metafile mf = new Metafile(ms, hdc); //then pass it as the stream - so you don't have to copy the stream after.
                     cg.ReleaseHdc();  //Yeah...don't forget to clean up
                     using (Graphics g2 = Graphics.FromImage(mf)) //This is the actual graphics
                     {
-                        ch1.Draw(g2, new Rectangle(0, 0, width, height)); //do your thang!
+                        chart.Draw(g2, new Rectangle(0, 0, width, height)); //do your thang!
                     }
                     mf.Dispose();
                 }
@@ -796,7 +796,7 @@ namespace Galmevo.CommonDesign.Controls
                 // drawing is completed first.
                 bytes = ms.ToArray(); //Now copy to a stream we can play with better for the callers purpose....
             }
-            ch1.Dispose();
+            chart.Dispose();
 
             return bytes; //and done
         }
@@ -809,8 +809,8 @@ namespace Galmevo.CommonDesign.Controls
         {
             MemoryStream fs = new MemoryStream();
             Graphics g = CreateGraphics();
-            IntPtr a = g.GetHdc();
-            Metafile m = new Metafile(fs, a);
+            IntPtr hdc = g.GetHdc();
+            Metafile m = new Metafile(fs, hdc);
             g.ReleaseHdc();
             g.Dispose();
             using (Graphics g2 = Graphics.FromImage(m))
