@@ -842,10 +842,10 @@ namespace Galmevo.CommonDesign
                 case 10:
                 case 11:
                 case 12:
-                  // Maps 1 to 12 onto letters: 65 is the char code of 'A', so 1 gives "A", 2 gives
-                  // "B" and 12 gives "L". num was parsed from _Value, and the switch on its
-                  // rounded value keeps the offset inside A to L.
-                  valueStr = ((char)(65 + num - 1)).ToString();
+                  // Maps 1 to 12 onto letters: 1 gives "A", 2 gives "B" and 12 gives "L". num was
+                  // parsed from _Value, and the switch on its rounded value keeps the offset inside
+                  // A to L.
+                  valueStr = ((char)('A' + num - 1)).ToString();
                   break;
 
                 default:

@@ -1807,7 +1807,7 @@ namespace Galmevo.CommonDesign.Controls
                                 // Strata are labelled A, B, C… by index unless the configured
                                 // intercept name is shorter than 10 characters, in which case the
                                 // name is used.
-                                string displStr = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", (char)(Convert.ToInt32('A') + i), Utils.UnitsMgr.Convert(strataBottom, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[i] ? "*" : "");
+                                string displStr = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", (char)('A' + i), Utils.UnitsMgr.Convert(strataBottom, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[i] ? "*" : "");
                                 if (BlastContext.Context.SPDefaultValues.InterceptNames[i].Length < 10)
                                 {
                                     displStr = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", BlastContext.Context.SPDefaultValues.InterceptNames[i], Utils.UnitsMgr.Convert(strataBottom, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[i] ? "*" : "");
@@ -1854,7 +1854,7 @@ namespace Galmevo.CommonDesign.Controls
                                 double displPos = deck.DeckStart;
                                 if (displPos >= 0 && displPos <= len)
                                 {
-                                    string displStr = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", (char)(Convert.ToInt32('A') + deck.Strata - 1), Utils.UnitsMgr.Convert(displPos, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[deck.Strata - 1] ? "*" : "");
+                                    string displStr = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", (char)('A' + deck.Strata - 1), Utils.UnitsMgr.Convert(displPos, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[deck.Strata - 1] ? "*" : "");
                                     if (BlastContext.Context.SPDefaultValues.InterceptNames[deck.Strata - 1].Length < 10)
                                     {
                                         displStr = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", BlastContext.Context.SPDefaultValues.InterceptNames[deck.Strata - 1], Utils.UnitsMgr.Convert(displPos, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[deck.Strata - 1] ? "*" : "");
@@ -1949,7 +1949,7 @@ namespace Galmevo.CommonDesign.Controls
                         double strataBottom = _HoleData.GetIntercept(i + 1);
                         if (strataBottom >= 0 && strataBottom <= len)
                         {
-                            string str = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", (char)(Convert.ToInt32('A') + i), Utils.UnitsMgr.Convert(strataBottom, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[i] ? "*" : "");
+                            string str = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", (char)('A' + i), Utils.UnitsMgr.Convert(strataBottom, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[i] ? "*" : "");
                             if (BlastContext.Context.SPDefaultValues.InterceptNames[i].Length < 10)
                             {
                                 str = string.Format("{1:" + UIEditControlsMgr.UINumberFormat("INTERCEPT") + "} {0}{2}>", BlastContext.Context.SPDefaultValues.InterceptNames[i], Utils.UnitsMgr.Convert(strataBottom, Galmevo.Utils.UnitType.Length), _StrataStar != null && _StrataStar[i] ? "*" : "");
